@@ -1,0 +1,13 @@
+namespace Dalvodex.App.ViewModels.Tasks.Picking
+{
+    /// <summary>
+    /// Holds no state or behavior yet.
+    /// </summary>
+    public class ChangeLpnPickingViewModel
+    {
+        public ChangeLpnPickingViewModel()
+        {
+
+        }
+    }
+}
