@@ -77,7 +77,7 @@ namespace Dalvodex.App.Services
                     {
                         // Uses default options (null), not the camel-case ones, so the JSON keys
                         // match the query object's property names exactly.
-                        string json = JsonSerializer.Serialize(Query, null);
+                        string json = JsonSerializer.Serialize(Query, (JsonSerializerOptions)null);
                         streamWriter.Write(json);
                         streamWriter.Flush();
                         streamWriter.Close();
@@ -282,7 +282,7 @@ namespace Dalvodex.App.Services
             try
             {
                 // A null Query is serialized as the JSON literal null and sent as the body.
-                HttpContent content = new StringContent(JsonSerializer.Serialize(Query, null), Encoding.UTF8);
+                HttpContent content = new StringContent(JsonSerializer.Serialize(Query, (JsonSerializerOptions)null), Encoding.UTF8);
                 // Set explicitly because StringContent otherwise defaults to text/plain.
                 content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
 

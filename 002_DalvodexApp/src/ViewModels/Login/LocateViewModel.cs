@@ -203,7 +203,7 @@ namespace Dalvodex.App.ViewModels.Login
 			Plantas = new List<Plant>();
 			Depositos = new List<Depot>();
 			ValidateSelects(default);
-			LoginCommand = new Command(OnLoginClicked, ValidateSave);
+			LoginCommand = new Command(OnLoginClicked, _ => ValidateSave());
 			if (Login.ownerdepots.Count != 0)
 			{
 				OwnerDepot = Login.ownerdepots.FirstOrDefault();

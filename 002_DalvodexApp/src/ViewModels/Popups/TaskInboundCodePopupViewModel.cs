@@ -1,5 +1,4 @@
 using Rg.Plugins.Popup.Services;
-using Dalvodex.App.ViewModels.ModuleStock;
 using Dalvodex.Api.Entity.Common.Models.Entities.Security.Tasks;
 using System;
 using System.Collections.Generic;

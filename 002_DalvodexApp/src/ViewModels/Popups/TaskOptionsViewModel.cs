@@ -327,6 +327,7 @@ namespace Dalvodex.App.ViewModels.Popups
             catch (Exception ex)
             {
                 Console.WriteLine(ex);
+                return;
             }
             finally
             {
@@ -334,8 +335,7 @@ namespace Dalvodex.App.ViewModels.Popups
             }
 
 
-            // This point is also reached after an exception, because the catch only logs it. In
-            // that case the popups close and navigation still runs.
+            // Reached only after a successful state change: the popups close and navigation runs.
             await PopupNavigation.Instance.PopAllAsync(true);
 
             var task = GlobalSetting.GetInstance().Task;

@@ -1,6 +1,4 @@
 using Dalvodex.Api.Entity.Common.Models.Entities.Settings;
-using Dalvodex.App.Utilities.Constants;
-using Dalvodex.App.Utilities.Helpers;
 using Dalvodex.App.ViewModels.ConfigAdmin;
 using System;
 using Xamarin.Forms;

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace Dalvodex.App
+{
+    public partial class App : Application
+    {
+        public App()
+        {
+            InitializeComponent();
+
+            MainPage = new AppShell();
+        }
+    }
+}
