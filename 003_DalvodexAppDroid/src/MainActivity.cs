@@ -22,6 +22,7 @@ namespace Dalvodex.App.Droid
             Rg.Plugins.Popup.Popup.Init(this);
             UserDialogs.Init(this);
             FFImageLoading.Forms.Platform.CachedImageRenderer.Init(enableFastRenderer: true);
+            Xamarin.KeyboardHelper.Platform.Droid.Effects.Init(this);
             Forms.Init(this, savedInstanceState);
             LoadApplication(new App());
         }

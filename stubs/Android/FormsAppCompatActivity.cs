@@ -1,8 +1,9 @@
 // Stand-in for Xamarin.Forms' Android FormsAppCompatActivity: LoadApplication makes the app current,
-// starts it and shows its MainPage (creating a Shell's current page, as the Shell renderer does). Pages get Appearing/Disappearing as on a phone: Shell already
-// sends them for its own navigation and modals; this adds what a renderer would send when the
-// MainPage is replaced, when a modal is pushed or popped over a page that is not a Shell, and when
-// a TabbedPage switches tabs. The back key goes to the pages as on a phone.
+// starts it and shows its MainPage (creating a Shell's current page, as the Shell renderer does).
+// Pages shown are platform-enabled (their alerts go out) and get Appearing/Disappearing as on a
+// phone: Shell already sends them for its own navigation and modals; this adds what a renderer
+// would send when the MainPage is replaced, when a modal is pushed or popped over a page that is
+// not a Shell, and when a TabbedPage switches tabs. The back key goes to the pages as on a phone.
 using System.Linq;
 using Android.App;
 
@@ -22,8 +23,7 @@ namespace Xamarin.Forms.Platform.Android
             {
                 if (e.PropertyName != nameof(Application.MainPage))
                     return;
-                Show(application.MainPage as Shell);
-                application.MainPage?.SendAppearing();
+                Show(application.MainPage);
             };
             application.ModalPushed += (s, e) =>
             {
@@ -41,6 +41,7 @@ namespace Xamarin.Forms.Platform.Android
             };
             application.PageAppearing += (s, page) =>
             {
+                page.IsPlatformEnabled = true;  // as a page's renderer does: its alerts now go out
                 if (page is TabbedPage tabs && !tabs.IsSet(TabsHooked))
                 {
                     tabs.SetValue(TabsHooked, true);
@@ -49,19 +50,23 @@ namespace Xamarin.Forms.Platform.Android
                 }
             };
             application.SendStart();
-            Show(application.MainPage as Shell);
-            application.MainPage?.SendAppearing();
+            Show(application.MainPage);
         }
 
-        /// <summary>A Shell's pages given by ContentTemplate are created when shown: on a phone the
-        /// Shell renderer does it for the current content, now and after each navigation.</summary>
-        static void Show(Shell shell)
+        /// <summary>Shows a MainPage: a Shell's pages given by ContentTemplate are created when shown (on
+        /// a phone the Shell renderer does it for the current content, now and after each navigation).</summary>
+        static void Show(Page page)
         {
-            if (shell == null)
+            if (page == null)
                 return;
-            void Create() => (shell.CurrentItem?.CurrentItem?.CurrentItem as IShellContentController)?.GetOrCreateContent();
-            shell.Navigated += (s, e) => Create();
-            Create();
+            page.IsPlatformEnabled = true;
+            if (page is Shell shell)
+            {
+                void Create() => (shell.CurrentItem?.CurrentItem?.CurrentItem as IShellContentController)?.GetOrCreateContent();
+                shell.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Shell.CurrentState)) Create(); };
+                Create();
+            }
+            page.SendAppearing();
         }
 
         /// <summary>The back key goes to the top modal page or the MainPage (a Shell or NavigationPage

@@ -58,6 +58,15 @@ public static class ApiServer
         SecurityRoutes.Map(app);
         FeatureRoutes.Map(app);
         TaskRoutes.Map(app);
+        WarehouseRoutes.Map(app);
+        PickingRoutes.Map(app);
+        InboundRoutes.Map(app);
+        CertificationRoutes.Map(app);
+        OrderRoutes.Map(app);
+        PutawayRoutes.Map(app);
+        OutboundRoutes.Map(app);
+        QueriesRoutes.Map(app);
+        InventoryRoutes.Map(app);
         app.MapFallback(() => Reply.Fail(404, "Ruta no encontrada"));
         return app;
     }

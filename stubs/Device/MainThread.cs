@@ -72,13 +72,15 @@ namespace StandIn.Device
         }
 
         /// <summary>Waits until nothing is posted, no async void method nor HTTP request is in flight,
-        /// and nothing has happened for <paramref name="quiet"/>; false if that takes longer than cap.</summary>
-        public bool WaitIdle(TimeSpan quiet, TimeSpan cap)
+        /// and nothing has happened for <paramref name="quiet"/>; false if that takes longer than cap.
+        /// While <paramref name="waitingForUser"/> (a dialog is open), async void methods in flight
+        /// don't count: they wait for the answer.</summary>
+        public bool WaitIdle(TimeSpan quiet, TimeSpan cap, Func<bool> waitingForUser)
         {
             var watch = Stopwatch.StartNew();
             while (watch.Elapsed < cap)
             {
-                if (Volatile.Read(ref pending) == 0 && Volatile.Read(ref operations) == 0 && HttpWatch.InFlight == 0
+                if (Volatile.Read(ref pending) == 0 && (Volatile.Read(ref operations) == 0 || waitingForUser()) && HttpWatch.InFlight == 0
                     && Environment.TickCount64 - Math.Max(Interlocked.Read(ref lastActivity), HttpWatch.LastActivity) >= quiet.TotalMilliseconds)
                     return true;
                 Thread.Sleep(10);

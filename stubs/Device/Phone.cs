@@ -58,13 +58,13 @@ namespace StandIn.Device
 
         Phone(TargetIdiom idiom, string appAssembly)
         {
+            var launcher = Assembly.Load(appAssembly).GetTypes()
+                .SingleOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
+                ?? throw new InvalidOperationException($"{appAssembly} has no activity marked MainLauncher");
             HttpWatch.EnsureStarted();
             ClearMessagingCenter();
             Acr.UserDialogs.UserDialogs.ToastShown += OnToast;
             main = new MainThread(e => { lock (errors) errors.Add(e); });
-            var launcher = Assembly.Load(appAssembly).GetTypes()
-                .SingleOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
-                ?? throw new InvalidOperationException($"{appAssembly} has no activity marked MainLauncher");
             try
             {
                 main.Invoke(() =>
@@ -78,7 +78,7 @@ namespace StandIn.Device
             }
             catch
             {
-                Stop();
+                Shutdown();
                 throw;
             }
             Settle();
@@ -103,30 +103,22 @@ namespace StandIn.Device
         {
             if (quit)
                 return;
-            quit = true;
-            try
+            try { main.Invoke(() => { Application.ClearCurrent(); return 0; }); }
+            finally
             {
-                main.Invoke(() =>
-                {
-                    MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
-                    MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
-                    MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
-                    Application.ClearCurrent();
-                    return 0;
-                });
+                Shutdown();
+                oneAtATime.Release();
             }
-            finally { Stop(); }
         }
 
         public void Dispose() => Quit();
 
-        void Stop()
+        void Shutdown()
         {
             quit = true;
             Acr.UserDialogs.UserDialogs.ToastShown -= OnToast;
             main.Quit();
             ClearMessagingCenter();
-            oneAtATime.Release();
         }
 
         /// <summary>Drops every MessagingCenter subscription, so none of a previous app's (some are held
@@ -141,7 +133,7 @@ namespace StandIn.Device
                 toasts.Add(text);
         }
 
-        void Settle() => WasIdle = main.WaitIdle(Quiet, Cap);
+        void Settle() => WasIdle = main.WaitIdle(Quiet, Cap, () => dialogs.Count > 0);
 
         void Do(string line)
         {
@@ -156,7 +148,10 @@ namespace StandIn.Device
                 return;
             }
             if (verb == "show")
+            {
+                Settle();
                 return;
+            }
             Task navigation = null;
             main.Invoke(() =>
             {

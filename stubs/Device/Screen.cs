@@ -49,7 +49,6 @@ namespace StandIn.Device
         readonly Dictionary<string, int> counts = new();
         public string Title = "";
         public string Under;   // the page under a modal page
-        public Page Page;
 
         public static Screen Read()
         {
@@ -60,8 +59,7 @@ namespace StandIn.Device
             var modal = main.Navigation.ModalStack.LastOrDefault();
             var page = Visible(modal ?? main);
             if (modal != null)
-                screen.Under = Visible(main).Title ?? "";
-            screen.Page = page;
+                screen.Under = (main is Shell shellBelow ? Below(shellBelow) : Visible(main))?.Title ?? "";
             screen.Title = page.Title ?? "";
             if (main is Shell shell && modal == null)
                 screen.Flyout(shell, page);
@@ -73,6 +71,14 @@ namespace StandIn.Device
             if (page is ContentPage content)
                 screen.Walk(content.Content, null);
             return screen;
+        }
+
+        /// <summary>A Shell's page under its modal pages (Shell.CurrentPage is the top modal page).</summary>
+        static Page Below(Shell shell)
+        {
+            var section = shell.CurrentItem?.CurrentItem;
+            var stack = section?.Stack;
+            return stack?.Count > 1 ? stack[^1] : (section?.CurrentItem as IShellContentController)?.Page;
         }
 
         static Page Visible(Page page) => page switch
@@ -209,14 +215,15 @@ namespace StandIn.Device
 
         void Input(Node node, string placeholder, Node row)
         {
+            // Its label: the label just before it; for a switch or check box, a label beside it.
             var before = (row?.Cells ?? top).LastOrDefault();
             var label = before?.Kind == "label" ? before.Text : null;
-            if (label == null && node.Kind is "switch" or "check" && node.Element.Parent is Layout parent)
+            if (node.Kind is "switch" or "check" && node.Element.Parent is Layout parent)
             {
-                // A switch or check box is often followed by its label: take the next sibling label.
-                var siblings = ((ILayoutController)parent).Children;
-                var next = siblings.SkipWhile(c => c != node.Element).Skip(1).FirstOrDefault();
-                label = next is Label l ? LabelText(l) : null;
+                var siblings = ((ILayoutController)parent).Children.ToList();
+                var i = siblings.IndexOf(node.Element);
+                var beside = (i > 0 ? siblings[i - 1] : null) as Label ?? (i + 1 < siblings.Count ? siblings[i + 1] : null) as Label;
+                label = beside != null ? LabelText(beside) : label;
             }
             node.Name = string.Join(" ", new[] { label, string.IsNullOrEmpty(placeholder) || placeholder == label ? null : $"({placeholder})" }.Where(s => s != null));
             node.Keys.AddRange(new[] { label, placeholder }.Where(k => !string.IsNullOrEmpty(k)));

@@ -30,6 +30,14 @@ public class DalvodexStore
     public SecurityArea Security { get; set; } = new SecurityArea();
     public FeaturesArea Features { get; set; } = new FeaturesArea();
     public TasksArea Tasks { get; set; } = new TasksArea();
+    public WarehouseArea Warehouse { get; set; } = new WarehouseArea();
+    public PickingArea Picking { get; set; } = new PickingArea();
+    public InboundArea Inbound { get; set; } = new InboundArea();
+    public CertificationsArea Certifications { get; set; } = new CertificationsArea();
+    public PutawayArea Putaway { get; set; } = new PutawayArea();
+    public OutboundArea Outbound { get; set; } = new OutboundArea();
+    public QueriesArea Queries { get; set; } = new QueriesArea();
+    public InventoryArea Inventory { get; set; } = new InventoryArea();
 
     /// <summary>The store's clock (UTC). Tests move it with AdvanceClock to expire tokens.</summary>
     [JsonIgnore] public TimeSpan ClockOffset { get; set; }
@@ -47,6 +55,14 @@ public class DalvodexStore
         store.Security.Store = store;
         store.Features.Store = store;
         store.Tasks.Store = store;
+        store.Warehouse.Store = store;
+        store.Picking.Store = store;
+        store.Inbound.Store = store;
+        store.Certifications.Store = store;
+        store.Putaway.Store = store;
+        store.Outbound.Store = store;
+        store.Queries.Store = store;
+        store.Inventory.Store = store;
         return store;
     }
 }

@@ -1,7 +1,5 @@
 using Dalvodex.Api.Entity.Common.Models.Entities.Queries.DTO;
 using System;
-using Dalvodex.Api.Entity.Common.Models.Entities.Reception;
-using Dalvodex.Api.Entity.Common.Models.Entities.Reception.DTO;
 using Dalvodex.Api.Entity.Common.Models.Entities.Security.Access;
 using Dalvodex.App.Services;
 using System.Linq;

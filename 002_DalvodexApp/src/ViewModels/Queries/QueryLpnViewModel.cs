@@ -1,7 +1,5 @@
 using Acr.UserDialogs;
 using Dalvodex.Api.Entity.Common.Models.Entities.Queries.DTO;
-using Dalvodex.Api.Entity.Common.Models.Entities.Reception;
-using Dalvodex.Api.Entity.Common.Models.Entities.Reception.DTO;
 using Dalvodex.Api.Entity.Common.Models.Entities.Security.Access;
 using Dalvodex.App.Models.Querys;
 using Dalvodex.App.Services;

@@ -9,7 +9,6 @@ using System.Windows.Input;
 using Newtonsoft.Json;
 using Dalvodex.Api.Entity.Common.Models.Entities.Queries.DTO;
 using Dalvodex.Api.Entity.Common.Models.Entities.Security.Access;
-using Dalvodex.App.Enums;
 using Dalvodex.App.Models.Querys;
 using Xamarin.Forms;
 

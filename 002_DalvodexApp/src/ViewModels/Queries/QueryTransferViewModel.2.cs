@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using Dalvodex.Api.Entity.Common.Models.Entities.Functions.DTO;
 using Dalvodex.Api.Entity.Common.Models.Entities.Queries.DTO;
 using Dalvodex.App.Models.Querys;
-using Dalvodex.App.ViewModels.ModuleStock;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

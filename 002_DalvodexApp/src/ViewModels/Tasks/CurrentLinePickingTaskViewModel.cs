@@ -1,8 +1,5 @@
 using Dalvodex.Api.Entity.Common.Models.Entities.Tasks;
-using Dalvodex.Api.Entity.Common.Models.Entities.Tasks.Picking;
 using Dalvodex.App.Models.Tasks.Picking;
-using Dalvodex.App.Pages.Custom;
-using Dalvodex.App.Pages.Tasks.Picking;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -137,6 +134,9 @@ namespace Dalvodex.App.ViewModels.Tasks
             while (QtyTemporal > 0)
             {
                 string UomSelected = GetTheBestSugestUom(QtyTemporal, typePackages, ref Reciduo, ref Cocient, ref DescriptionUom);
+                // Nothing fits when the remainder equals the input: stop, or the loop never ends.
+                if (Reciduo == QtyTemporal)
+                    break;
                 QtyTemporal = Reciduo;
                 Linea.Add(UomSelected);
 

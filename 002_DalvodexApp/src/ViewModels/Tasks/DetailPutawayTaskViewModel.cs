@@ -1,9 +1,9 @@
 namespace Dalvodex.App.ViewModels.Tasks
 {
     /// <summary>
-    /// Holds no state or behaviour, and the constructor does nothing.
+    /// Holds no state of its own (the page shows fixed values); the base gives the keyboard command.
     /// </summary>
-    public class DetailPutawayTaskViewModel
+    public class DetailPutawayTaskViewModel : BaseViewModel
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="DetailPutawayTaskViewModel"/> class.

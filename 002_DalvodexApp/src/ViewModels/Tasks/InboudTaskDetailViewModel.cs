@@ -921,6 +921,7 @@ namespace Dalvodex.App.ViewModels.Tasks
 					Code = arg;
 					ClearForm();
 					await LoadTaskConfiguration();
+					GlobalSetting.GetInstance().InboundOrderlines = InboundOrderlinesList?.FirstOrDefault(l => l.IolItemId == ItemId) ?? new VibInboundOrderlinesVo1();
 				});
 			});
 
@@ -965,8 +966,7 @@ namespace Dalvodex.App.ViewModels.Tasks
 					}
 
 					// After a token refresh the load is retried. Each retry is another
-					// fire-and-forget async call. The other loaders below also retry this method,
-					// not themselves.
+					// fire-and-forget async call, as are the other calls' retries below.
 					LoadInboundOrderlines();
 					return;
 				}
@@ -1047,7 +1047,7 @@ namespace Dalvodex.App.ViewModels.Tasks
 						return;
 					}
 
-					LoadInboundOrderlines();
+					await LoadInboundOrderlineDetail();
 					return;
 				}
 
@@ -1088,7 +1088,7 @@ namespace Dalvodex.App.ViewModels.Tasks
 						return;
 					}
 
-					LoadInboundOrderlines();
+					GenerateLpnNextCode();
 					return;
 				}
 
@@ -1124,7 +1124,7 @@ namespace Dalvodex.App.ViewModels.Tasks
 						return;
 					}
 
-					LoadInboundOrderlines();
+					LoadQualityStates();
 					return;
 				}
 
@@ -1153,9 +1153,8 @@ namespace Dalvodex.App.ViewModels.Tasks
 				var Datos = InboundOrderlineDetail;
 
 				// The first row is always the header, so a one-row result means no item matched
-				// the code. This check runs before the null check below and reads the array, which
-				// is not cleared between calls.
-				if (Datos.Count() == 1)
+				// the code. The array is not cleared between calls.
+				if (Datos != null && Datos.Count() == 1)
 				{
 					PageDialog.Toast("No se ha encontrado codigo");
 					OnDeleteCodeCommand();
@@ -1535,21 +1534,21 @@ namespace Dalvodex.App.ViewModels.Tasks
 
 					if (!IsNumeric(TxtFechaVencimiento.Text.Split("/")[0]))
 					{
-						await Shell.Current.DisplayAlert("Alert", "Es necesario ingresar una fecha de fabricación valida", "OK");
+						await Shell.Current.DisplayAlert("Alert", "Es necesario ingresar una fecha de vencimiento valida", "OK");
 						MessagingCenter.Send("SetFocusInbTsk", "SetFocusInbTsk", "TxtFechaVencimiento");
 						return;
 					}
 
 					if (!IsNumeric(TxtFechaVencimiento.Text.Split("/")[1]))
 					{
-						await Shell.Current.DisplayAlert("Alert", "Es necesario ingresar una fecha de fabricación valida", "OK");
+						await Shell.Current.DisplayAlert("Alert", "Es necesario ingresar una fecha de vencimiento valida", "OK");
 						MessagingCenter.Send("SetFocusInbTsk", "SetFocusInbTsk", "TxtFechaVencimiento");
 						return;
 					}
 
 					if (!IsNumeric(TxtFechaVencimiento.Text.Split("/")[2]))
 					{
-						await Shell.Current.DisplayAlert("Alert", "Es necesario ingresar una fecha de fabricación valida", "OK");
+						await Shell.Current.DisplayAlert("Alert", "Es necesario ingresar una fecha de vencimiento valida", "OK");
 						MessagingCenter.Send("SetFocusInbTsk", "SetFocusInbTsk", "TxtFechaVencimiento");
 						return;
 					}
@@ -1665,7 +1664,7 @@ namespace Dalvodex.App.ViewModels.Tasks
 								return;
 							}
 
-							LoadInboundOrderlines();
+							Guardar();
 							return;
 						}
 
@@ -2015,7 +2014,7 @@ namespace Dalvodex.App.ViewModels.Tasks
 						return;
 					}
 
-					LoadInboundOrderlines();
+					SearchLocation();
 					return;
 				}
 
@@ -2083,7 +2082,7 @@ namespace Dalvodex.App.ViewModels.Tasks
 						return;
 					}
 
-					LoadInboundOrderlines();
+					CloseLpn();
 					return;
 				}
 
@@ -2146,7 +2145,7 @@ namespace Dalvodex.App.ViewModels.Tasks
 						return;
 					}
 
-					LoadInboundOrderlines();
+					OnFinishTaskCommand();
 					return;
 				}
 

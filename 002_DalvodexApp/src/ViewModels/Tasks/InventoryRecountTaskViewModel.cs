@@ -110,7 +110,8 @@ namespace Dalvodex.App.ViewModels.Tasks
         public Entry TxtDescriptionValue { get; set; } = new Entry();
         public Entry txtQty { get; set; } = new Entry();
         public Entry txtAltQty { get; set; } = new Entry();
-        public bool IsTxtAltQtyVisible { get; set; } = false;
+        private bool _IsTxtAltQtyVisible = false;
+        public bool IsTxtAltQtyVisible { get => _IsTxtAltQtyVisible; set => SetValue(ref _IsTxtAltQtyVisible, value); }
         public Entry TxtLote { get; set; } = new Entry();
         public Entry TxtFechaFabricacion { get; set; } = new Entry();
         public Entry TxtFechaCaducidad { get; set; } = new Entry();
@@ -210,7 +211,7 @@ namespace Dalvodex.App.ViewModels.Tasks
             return Data;
         }
 
-        private async void CompleteInventoryTaskRc(CreateInventoryTaskRcQuery query)
+        private async Task<bool> CompleteInventoryTaskRc(CreateInventoryTaskRcQuery query)
         {
             try
             {
@@ -223,15 +224,22 @@ namespace Dalvodex.App.ViewModels.Tasks
                     {
                         NoSuccessApi("La tarea no fue encontrada");
                     }
-                    return;
+                    return false;
                 }
+
+                // The first message must contain "SUCCESS"; otherwise it is the reason shown.
+                var messages = await ConvertListData<string>(response);
+                if (!messages[0].ToUpper().Contains("SUCCESS"))
+                {
+                    await PageDialog.AlertAsync(messages[0] ?? "", "Ha ocurrido un error", "Aceptar");
+                    return false;
+                }
+                return true;
             }
             catch (Exception e)
             {
                 PageDialog.Alert(e.Message, "Error:", "Aceptar");
-                // Rethrows after the alert. Because this method is async void, the exception
-                // cannot be caught by the caller.
-                throw e;
+                return false;
             }
         }
 
@@ -307,12 +315,13 @@ namespace Dalvodex.App.ViewModels.Tasks
                 UomHandlingDescription = InventoryTasRc.ItrcUomDescription;
                 UomInboundId = InventoryTasRc.UomInboundId.ToString();
                 UomInboundDescription = InventoryTasRc.UomInboundDescription;
-                // Explicit casts throw if the server returned null for these values. Both values
-                // feed the quantity conversion in BtnSave_Click.
+                // The inbound cast throws if the server returned null for it; the packing unit is
+                // optional and counts as 0 when absent. Both values feed the quantity conversion
+                // in BtnSave_Click.
                 UomInboundEachValue = (decimal)InventoryTasRc.UomInboundEachValue;
                 UomPackingId = InventoryTasRc.UomPackingId.ToString();
                 UomPackingDescription = InventoryTasRc.UomPackingDescription;
-                UomPackingEachValue = (decimal)InventoryTasRc.UomPackingEachValue;
+                UomPackingEachValue = InventoryTasRc.UomPackingEachValue ?? 0;
 
                 pnlAltQty.IsVisible = false;
                 LblUom.Text = UomInboundDescription;
@@ -397,10 +406,11 @@ namespace Dalvodex.App.ViewModels.Tasks
                     UserName = GlobalSetting.GetInstance().Login.user_name
                 };
 
-                // Not awaited: the success alert and navigation below run before the server call
-                // finishes, and a failure there is reported by that method's own alert rather than
-                // caught here.
-                CompleteInventoryTaskRc(invTaskRcQuery);
+                // A refused or failed save is reported by that method, and the page stays open.
+                if (!await CompleteInventoryTaskRc(invTaskRcQuery))
+                {
+                    return;
+                }
 
                 await PageDialog.AlertAsync("Tarea confirmada correctamente!", "Mensaje", "Aceptar");
 

@@ -1,7 +1,6 @@
 using Acr.UserDialogs;
 using Dalvodex.Api.Entity.Common.Models.Entities.Security.Access;
 using Dalvodex.Api.Entity.Common.Models.Entities.Tasks;
-using Dalvodex.App.Extensions;
 using Dalvodex.App.Models.Tasks;
 using Dalvodex.App.ViewModels.Tasks.Templates;
 using System;
@@ -276,7 +275,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                             }
 
                             Console.WriteLine(this.Row);
-                            // An empty column 10 counts as 0. Convert.ToInt64 needs a whole
+                            // An empty column 10 or 13 counts as 0. Convert.ToInt64 needs a whole
                             // number, so "2.5" throws and stops the load.
                             string MuomPackingHeight = this.Row[10];
                             if (string.IsNullOrEmpty(MuomPackingHeight))
@@ -284,7 +283,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                                 MuomPackingHeight = "0";
                             }
 
-                            string UomPackingQty = this.Row[10];
+                            string UomPackingQty = this.Row[13];
                             if (string.IsNullOrEmpty(UomPackingQty))
                             {
                                 UomPackingQty = "0";
@@ -684,8 +683,8 @@ namespace Dalvodex.App.ViewModels.Tasks
                 int intIndex = (int)CurrentTaskLineIndex;
                 this.Inventory = this.Inventorys[intIndex];
                 // The alternative-quantity button appears unless handling, inbound and packing
-                // units are all the same. The confirm step computes the counted quantity only
-                // while this button is visible.
+                // units are all the same. While it is visible the form counts in packs of the
+                // picked unit; otherwise the typed quantity is counted.
                 if (this.Inventory.UomHandlingId == Inventory.UomInboundId && this.Inventory.UomHandlingId == this.Inventory.UomPackingId)
                 {
                     this.btnPanelAltQtyFrm.IsVisible = false;
@@ -1024,7 +1023,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                             this.InitNavegatorViewForm();
                             this.InitBtnNextRangeLpn();
                             this.InitBtnPreviousRangeLpn();
-                            if (this.BtnNextRangeLpn.IsEnabled)
+                            if (this.BtnNextLine.IsEnabled)
                             {
                                 this.OnNextUbicationCommand();
                             }
@@ -1048,13 +1047,18 @@ namespace Dalvodex.App.ViewModels.Tasks
                 decimal qty = 0;
                 decimal eQty = 0;
                 //Calcular Inner
-                if (this.btnPanelAltQtyFrm.IsVisible)
+                if (this.CurrentViewType == "Form" && this.btnPanelAltQtyFrm.IsVisible)
                 {
                     qty = Convert.ToDecimal(this.TxtQtyPack);
                     // This reads SelectedPick, which GetTypeQty sets to null when no unit is
                     // marked as default. A null here throws and ends in the generic error alert.
                     eQty = this.SelectedPick.ItuEachValue;
                     numQty += qty * eQty;
+                }
+                else
+                {
+                    // The quantity typed in the form (or on the card), in the inbound unit.
+                    numQty += Util.CTypeDecimal(this.txtQtyFrm.Text) * CurrentItem.UomInboundEachValue;
                 }
 
                 decimal? realqty = Util.CTypeNDecimal(numQty.ToString());

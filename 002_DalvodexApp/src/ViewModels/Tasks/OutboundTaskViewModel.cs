@@ -10,12 +10,10 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Acr.UserDialogs;
 
-using Dalvodex.App.Helpers;
 using Dalvodex.App.Models.Tasks.Picking;
 using Dalvodex.App.ViewModels.Tasks.Templates;
 using Dalvodex.Api.Entity.Common.Models.Entities.Tasks;
 using System.Net.Http;
-using Dalvodex.Api.Entity.Common.Models.Requests.Ownership;
 using Xamarin.Forms.Internals;
 using Dalvodex.App.Views.Tasks;
 
@@ -137,7 +135,7 @@ namespace Dalvodex.App.ViewModels.Tasks
             SaveChangesCommand = new Command(BtnSaveChanges_Click_1);
             CompleteTaskCommand = new Command(MenuItem1_Click);
             PreviousCommand = new Command(BtnPreviousRangeLpn_Click);
-            PreviousCommand = new Command(BtnNextRangeLpn_Click);
+            NextCommand = new Command(BtnNextRangeLpn_Click);
             RefreshCommand = new Command(Initialize);
 
             InitMessaginCenter();
@@ -219,11 +217,10 @@ namespace Dalvodex.App.ViewModels.Tasks
 
                 if (!resultRequest.IsSuccessStatusCode)
                 {
-                    // If the session was refreshed, the method still returns null without
-                    // retrying. Callers then fail on the null header.
+                    // If the session was refreshed, the same request is sent again.
                     var reloadSession = await IsRefreshToken(resultRequest);
                     if (!reloadSession) { NoSuccessApi("La tarea no fue encontrada"); return null; }
-                    return null;
+                    return await findVobOutboundTasksVo1CriteriaByTask(ownerId, depotId, taskId);
                 }
 
                 var result = new List<VobOutboundTasksVo1>(await ConvertListData<VobOutboundTasksVo1>(resultRequest));
@@ -358,6 +355,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                 {
                     var reloadSession = await IsRefreshToken(resultRequest);
                     if (!reloadSession) { NoSuccessApi("No se encontro informacion para el item seleccionado"); return; }
+                    RefreshLpnItemList(CurrentIndex, LpnCode, Sku);
                     return;
                 }
 

@@ -8,21 +8,14 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Acr.UserDialogs;
 using Newtonsoft.Json;
-using Dalvodex.App.Helpers;
 using Dalvodex.App.Models.Tasks.Picking;
 using Dalvodex.App.ViewModels.Base;
-using Dalvodex.App.ViewModels.Events;
 using Dalvodex.App.Views;
-using Dalvodex.App.Views.Picking;
-using Dalvodex.Api.Entity.Common.Models.Entities.Response;
 using Dalvodex.Api.Entity.Common.Models.Entities.Security.Access;
 using Dalvodex.Api.Entity.Common.Models.Entities.Tasks;
-using Dalvodex.Api.Entity.Common.Models.Entities.Tasks.Dalvodex.App.Models.Tasks.Picking;
 using Xamarin.CommunityToolkit.Effects;
 using Xamarin.Forms;
 using Dalvodex.Entity.Common.Models.Entities.Tasks;
-using Dalvodex.Entity.Common.Models.Entities.Common;
-using NumericTextBox.Handlers;
 
 namespace Dalvodex.App.ViewModels.Tasks
 {
@@ -34,7 +27,8 @@ namespace Dalvodex.App.ViewModels.Tasks
 
         private bool _LocationCodeValidated { get; set; } = false;
 
-        public bool IsPasswordLocation { get; set; } = true;
+        bool isPasswordLocation = true;
+        public bool IsPasswordLocation { get => isPasswordLocation; set => SetValue(ref isPasswordLocation, value); }
 
         private string _locationPicking { get; set; }
         private const string vbLf = "";
@@ -70,23 +64,28 @@ namespace Dalvodex.App.ViewModels.Tasks
         public ICommand SerialsCommand { get; set; }
 
 
-        public bool IsCurrentLineVisible { get; set; } = true;
-        public bool IsDetailVisible { get; set; } = false;
-        public bool IsListPickingVisible { get; set; } = false;
+        bool isCurrentLineVisible = true, isDetailVisible, isListPickingVisible;
+        public bool IsCurrentLineVisible { get => isCurrentLineVisible; set => SetValue(ref isCurrentLineVisible, value); }
+        public bool IsDetailVisible { get => isDetailVisible; set => SetValue(ref isDetailVisible, value); }
+        public bool IsListPickingVisible { get => isListPickingVisible; set => SetValue(ref isListPickingVisible, value); }
 
-        public decimal ProgressBar { get; set; }
+        decimal progressBar;
+        public decimal ProgressBar { get => progressBar; set => SetValue(ref progressBar, value); }
 
 
-        public TmtItemUom SelectedPick { get; set; } = new TmtItemUom();
+        TmtItemUom selectedPick = new TmtItemUom();
+        public TmtItemUom SelectedPick { get => selectedPick; set => SetValue(ref selectedPick, value); }
         public VlyLocationsVo1 RackPosition { get; set; } = new VlyLocationsVo1();
 
         #endregion
 
         #region Contructors
 
-        public ObservableCollection<TmtItemUom> ItemsPick { get; set; } = new ObservableCollection<TmtItemUom>();
+        ObservableCollection<TmtItemUom> itemsPick = new ObservableCollection<TmtItemUom>();
+        public ObservableCollection<TmtItemUom> ItemsPick { get => itemsPick; set => SetValue(ref itemsPick, value); }
 
-        public ObservableCollection<VobPickingTasklineVo2> PickingLine { get; set; } = new ObservableCollection<VobPickingTasklineVo2>();
+        ObservableCollection<VobPickingTasklineVo2> pickingLine = new ObservableCollection<VobPickingTasklineVo2>();
+        public ObservableCollection<VobPickingTasklineVo2> PickingLine { get => pickingLine; set => SetValue(ref pickingLine, value); }
 
         public List<VobPickingTasklineVo2> PickingLineAux { get; set; } = new List<VobPickingTasklineVo2>();
 
@@ -121,7 +120,7 @@ namespace Dalvodex.App.ViewModels.Tasks
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    var myData = Convert.ToInt64(TxtQtyPack.Text) + Convert.ToInt64(arg);
+                    var myData = (string.IsNullOrEmpty(TxtQtyPack.Text) ? 0 : Convert.ToInt64(TxtQtyPack.Text)) + Convert.ToInt64(arg);
                     TxtQtyPack.Text = myData.ToString();
                 });
             });
@@ -279,7 +278,7 @@ namespace Dalvodex.App.ViewModels.Tasks
 
         /// <summary>
         /// Returns true when the LPN confirmation is empty or matches the shown LPN code. Otherwise
-        /// the text is read as a number and compared with LpiId of the first line in PickingLine.
+        /// the text is read as a number and compared with LpiId of the current line.
         /// Non-numeric text throws, is caught, and counts as not validated.
         /// </summary>
         public bool LpnValidatedFunction()
@@ -291,7 +290,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                 {
                     if (txtLpnConfirm.Text != LblLpnValue.Text)
                     {
-                        if (PickingLine.FirstOrDefault().LpiId == Convert.ToInt64(txtLpnConfirm.Text))
+                        if (_PickingLine.LpiId == Convert.ToInt64(txtLpnConfirm.Text))
                         {
                             Result = true;
                         }
@@ -380,6 +379,7 @@ namespace Dalvodex.App.ViewModels.Tasks
             GlobalSetting.GetInstance().Vo2bPickingTaskHelper = new List<VobPickingTasklineVo2>();
             PageDialog.ShowLoading("Cargando...");
             var orderLine = await ApiManager.GetPickingCurrentLine(Convert.ToInt32(GlobalSetting.GetInstance().Task.TskOrderId), GlobalSetting.GetInstance().Login.selectedNode);
+            PageDialog.HideLoading();
             if (orderLine.IsSuccessStatusCode)
             {
                 GlobalSetting.GetInstance().Vo2bPickingTaskHelper = new List<VobPickingTasklineVo2>(await ConvertListData<VobPickingTasklineVo2>(orderLine));
@@ -689,7 +689,8 @@ namespace Dalvodex.App.ViewModels.Tasks
                 }
 
                 // Marks a line complete when its picked quantity equals its ordered quantity. This
-                // is used for the list view.
+                // is used for the list view, built from the lines just loaded.
+                PickingLineAux = new List<VobPickingTasklineVo2>(GlobalSetting.GetInstance().Vo2bPickingTaskHelper);
                 var Lines = PickingLineAux.Where(p => p.TplQty == p.TplQtySelected).ToList();
                 Lines.ForEach(s =>
                 {
@@ -987,7 +988,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                 LocationPicking = RackPosition.LocCode;
                 IsPasswordLocation = false;
                 string PlType = Position.LocType;
-                string LocReference = Position.LocReference;
+                long LocReference = Position.LocReference;
             }
             catch (Exception Ex)
             {
@@ -1264,8 +1265,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                 }
 
                 var reGetPicking = new List<VobPickingTasklineVo2>(await ConvertListData<VobPickingTasklineVo2>(getPickingApi));
-                // Only the global cache is replaced. PickingLine and PickingLineAux keep their
-                // earlier contents, so the list view is not refreshed.
+                // Initialize rebuilds the list view from this cache.
                 GlobalSetting.GetInstance().Vo2bPickingTaskHelper = new List<VobPickingTasklineVo2>(reGetPicking);
 
                 if (PickingLine != null)

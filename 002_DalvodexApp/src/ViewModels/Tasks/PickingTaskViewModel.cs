@@ -2,9 +2,8 @@ using Newtonsoft.Json;
 using Dalvodex.Api.Entity.Common.Models.Entities.Queries.DTO;
 using Dalvodex.Api.Entity.Common.Models.Entities.Security.Access;
 using Dalvodex.Api.Entity.Common.Models.Entities.Tasks;
-using Dalvodex.App.ApiClient;
 using Dalvodex.App.Models.Tasks.Picking;
-using Dalvodex.App.Pages.Tasks.Picking;
+using Dalvodex.App.Views.Tasks;
 using Dalvodex.App.ViewModels.Base;
 using Dalvodex.Entity.Common.Models.Entities.Tasks;
 using System;
@@ -24,10 +23,11 @@ namespace Dalvodex.App.ViewModels.Tasks
         private string _LpnCode { get; set; }
         private string strNombreColumna { get; set; } = string.Empty;
         public bool IsQuerysVisible { set; get; } = false;
-        public bool PickupVisible { set; get; } = false;
-        public bool IsLocationVisible { set; get; } = false;
-        public bool IsPickingVisible { set; get; } = true;
-        public bool IsLpnsVisible { set; get; } = false;
+        bool pickupVisible, isLocationVisible, isPickingVisible = true, isLpnsVisible;
+        public bool PickupVisible { get => pickupVisible; set => SetValue(ref pickupVisible, value); }
+        public bool IsLocationVisible { get => isLocationVisible; set => SetValue(ref isLocationVisible, value); }
+        public bool IsPickingVisible { get => isPickingVisible; set => SetValue(ref isPickingVisible, value); }
+        public bool IsLpnsVisible { get => isLpnsVisible; set => SetValue(ref isLpnsVisible, value); }
         public ObservableCollection<QueryLocation> QueryLocations { set; get; }
         public int Skip { set; get; }
         public int Take { get; set; } = 20;
@@ -35,9 +35,10 @@ namespace Dalvodex.App.ViewModels.Tasks
         public string strUbicacion { get; set; }
         public string strMuelleEntrada { get; set; }
         public string strMuelleSalida { get; set; }
-        public string LpnCode { set; get; }
-        public string LocationPicking { get; set; }
-        public string LblConfirmation { get; set; }
+        string lpnCode, locationPicking, lblConfirmation;
+        public string LpnCode { get => lpnCode; set => SetValue(ref lpnCode, value); }
+        public string LocationPicking { get => locationPicking; set => SetValue(ref locationPicking, value); }
+        public string LblConfirmation { get => lblConfirmation; set => SetValue(ref lblConfirmation, value); }
         public Button BtnPreviousRange { get; set; } = new Button();
         public Button BtnNextRange { get; set; } = new Button();
         public Entry txtCodigo { get; set; } = new Entry();
@@ -47,8 +48,10 @@ namespace Dalvodex.App.ViewModels.Tasks
         public Label LblRange { get; set; } = new Label();
         public Label lblOrdenamiento { get; set; } = new Label();
         public Label LblTitle { get; set; } = new Label();
-        public ObservableCollection<MaterialModel> Pickings { get; set; } = new ObservableCollection<MaterialModel>();
-        public ObservableCollection<VobPikingtaskLpn> PickingLpns { get; set; } = new ObservableCollection<VobPikingtaskLpn>();
+        ObservableCollection<MaterialModel> pickings = new ObservableCollection<MaterialModel>();
+        public ObservableCollection<MaterialModel> Pickings { get => pickings; set => SetValue(ref pickings, value); }
+        ObservableCollection<VobPikingtaskLpn> pickingLpns = new ObservableCollection<VobPikingtaskLpn>();
+        public ObservableCollection<VobPikingtaskLpn> PickingLpns { get => pickingLpns; set => SetValue(ref pickingLpns, value); }
         public TobPickingTask PickingTask { get; set; } = new TobPickingTask();
         public ICommand PickupCommand { get; set; }
         public ICommand FinishTaskCommand { get; set; }
@@ -159,9 +162,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                     NoSuccessApi("Ha ocurrido un error inesperado, vuelve a cargar.");
                     return;
                 }
-                // A refreshed token restarts the whole screen through Initialize, not just the
-                // label list.
-                Initialize();
+                InitLpns();
                 return;
             }
             var list = await ConvertListData<VobPikingtaskLpn>(httpResponse);
@@ -210,11 +211,9 @@ namespace Dalvodex.App.ViewModels.Tasks
                 PageDialog.HideLoading();
                 if (!httpResponse.IsSuccessStatusCode)
                 {
-                    // The scanned code is cleared before any retry, so the retried Search sends an
-                    // empty label code instead of the original one.
-                    LpnCode = "";
                     if (!await IsRefreshToken(httpResponse))
                     {
+                        LpnCode = "";
                         NoSuccessApi("El código de etiqueta (LPN) no existe.");
                         return;
                     }
@@ -321,14 +320,13 @@ namespace Dalvodex.App.ViewModels.Tasks
                 HttpResponseMessage httpResponse = await ApiManager.GetPickingCurrentLine(Convert.ToInt32(GlobalSetting.GetInstance().Task.TskOrderId), GlobalSetting.GetInstance().Login.selectedNode);
                 if (!httpResponse.IsSuccessStatusCode)
                 {
-                    LpnCode = "";
+                    PageDialog.HideLoading();
                     if (!await IsRefreshToken(httpResponse))
                     {
+                        LpnCode = "";
                         NoSuccessApi("El código de etiqueta (LPN) no existe.");
                         return;
                     }
-                    // A retry starts another loading indicator while this one is still shown, and
-                    // the earlier failure path never hid it.
                     BtnAddItems_Click();
                     return;
                 }
@@ -346,9 +344,10 @@ namespace Dalvodex.App.ViewModels.Tasks
 
                 if (!httpResponse2.IsSuccessStatusCode)
                 {
-                    LpnCode = "";
+                    PageDialog.HideLoading();
                     if (!await IsRefreshToken(httpResponse2))
                     {
+                        LpnCode = "";
                         NoSuccessApi("Ha ocurrido un error inesperado, vuelve a intentar.");
                         return;
                     }
@@ -356,8 +355,6 @@ namespace Dalvodex.App.ViewModels.Tasks
                     return;
                 }
                 GlobalSetting.GetInstance().PlId = new List<string>(await ConvertListData<string>(httpResponse2));
-                // The loading indicator is hidden only after both calls succeed. On failures or
-                // exceptions it stays on screen.
                 PageDialog.HideLoading();
 
                 result.ForEach(item =>
@@ -373,6 +370,7 @@ namespace Dalvodex.App.ViewModels.Tasks
             }
             catch (Exception ex)
             {
+                PageDialog.HideLoading();
                 PageDialog.Alert(ex.Message, "Error:", "Aceptar");
             }
 

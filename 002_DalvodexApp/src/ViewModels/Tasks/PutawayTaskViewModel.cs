@@ -1,8 +1,7 @@
 using Dalvodex.Api.Entity.Common.Models.Entities.Security.Access;
 using Dalvodex.Api.Entity.Common.Models.Entities.Security.Tasks;
 using Dalvodex.Api.Entity.Common.Models.Entities.Tasks;
-using Dalvodex.App.Helpers;
-using Dalvodex.App.View.Tasks;
+using Dalvodex.App.Views.Tasks;
 using Dalvodex.App.ViewModels.Base;
 using Dalvodex.App.ViewModels.Tasks.Templates;
 using Dalvodex.Entity.Common.Models.Entities.Tasks;
@@ -462,9 +461,8 @@ namespace Dalvodex.App.ViewModels.Tasks
                         NoSuccessApi("No se pudo obtener los datos");
                         return;
                     }
-                    // After a token refresh, the pallet lookup runs again instead of the confirm
-                    // request. The worker has to confirm a second time.
-                    SearchPallet();
+                    // After a token refresh, the confirm runs again (the prompt shows once more).
+                    OnPutawayCommand();
                     return;
                 }
 
@@ -543,7 +541,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                             NoSuccessApi("No se pudo obtener los datos");
                             return;
                         }
-                        SearchPallet();
+                        OnMitSetTaskLocationCommand();
                         return;
                     }
 

@@ -297,8 +297,8 @@ namespace Dalvodex.App.ViewModels.Tasks
                 SecondCountTask = 10;
             }
 
-            // A server load runs only when the cached list is null.
-            if (ListTask == null)
+            // A server load runs only when there are no cached tasks.
+            if (ListTask.Count == 0)
             {
                 LoadTasks();
             }
@@ -355,7 +355,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                 new SearchTaskModel{ Id = "OB", Descripcion = "Outbound"},
                 new SearchTaskModel{ Id = "PC", Descripcion = "Pallet Complete"},
                 new SearchTaskModel{ Id = "PK", Descripcion = "Picking"},
-                new SearchTaskModel{ Id = "PZ", Descripcion = "	Picking Zone"},
+                new SearchTaskModel{ Id = "PZ", Descripcion = "Picking Zone"},
                 new SearchTaskModel{ Id = "PW", Descripcion = "Putaway"},
                 new SearchTaskModel{ Id = "RP", Descripcion = "Replenish"},
                 new SearchTaskModel{ Id = "WC", Descripcion = "Warehouse Count"},

@@ -35,6 +35,9 @@ namespace Dalvodex.App.Views.Tasks
                         case "TxtLpn":
                             LPNCode.Focus();
                             break;
+                        case "TxtCodigo":
+                            codeInbound.Focus();
+                            break;
                         case "txtInboundQty":
                             txtInboundQty.Focus();
                             break;

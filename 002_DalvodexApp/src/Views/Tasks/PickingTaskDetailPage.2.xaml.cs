@@ -1,19 +1,6 @@
-using ModernHttpClient;
-using Dalvodex.Api.Entity.Common.Clasificaciones;
-using Dalvodex.Api.Entity.Common.Enums;
-using Dalvodex.Api.Entity.Common.Extensions;
-using Dalvodex.Api.Entity.Common.General;
-using Dalvodex.Api.Entity.Common.Inventarios;
-using Dalvodex.Api.Entity.Common.PickingOrders;
-using Dalvodex.App.Constants;
 using Dalvodex.App.Controls;
-using Dalvodex.App.Infraestructure.Interfaces;
-using Dalvodex.App.Infraestructure.Services;
 using Dalvodex.App.Services;
-using Dalvodex.App.Services.Clasificacion;
-using Dalvodex.App.Services.General;
 using Dalvodex.App.ViewModels.Tasks;
-using Dalvodex.App.Views.Inventarios;
 using Dalvodex.App.Views.Templates;
 using System;
 using Xamarin.Essentials;
@@ -24,6 +11,8 @@ namespace Dalvodex.App.Views.Tasks
 {
     public partial class PickingTaskDetailPage : ContentPage
     {
+        private StandardEntry LpnConfirm, confirmLocation, skuConfirm, qtyPack;
+
         /// <summary>
         /// Builds the whole page in code: three panels share grid row 1, each shown by its own
         /// view-model flag, with the progress header in row 0 and the panel-switch buttons in row
@@ -402,10 +391,7 @@ namespace Dalvodex.App.Views.Tasks
 
             var listPicking = new CollectionView();
             listPicking.SetBinding(ItemsView.ItemsSourceProperty, new Binding("PickingLine"));
-            DataTemplate customRowTemplate = new DataTemplate(() =>
-            {
-                return new PickingLineView(this);
-            });
+            DataTemplate customRowTemplate = CreatePickingLineTemplate();
 
             listPicking.ItemTemplate = customRowTemplate;
             stackListPicking.Children.Add(listPicking);

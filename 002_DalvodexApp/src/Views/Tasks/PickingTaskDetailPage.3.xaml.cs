@@ -2,7 +2,6 @@ using Dalvodex.App.Models.Tasks;
 using Dalvodex.App.ViewModels.Tasks;
 
 using System;
-using Dalvodex.App.Helpers;
 using Dalvodex.App.Models;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -10,14 +9,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Dalvodex.App.Views.Tasks
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PickingTaskDetailPage : ContentPage
     {
-        public PickingTaskDetailPage()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreatePickingLineTemplate()
         {
             // The factory runs once for each card created, so every card gets its own recognizer,

@@ -1,6 +1,5 @@
 using Dalvodex.Api.Entity.Common.Models.Entities.Tasks;
 using Dalvodex.App.Controls;
-using Dalvodex.App.Helpers;
 using Dalvodex.App.ViewModels.Tasks;
 using Dalvodex.App.Views.Popups;
 using System;

@@ -1,4 +1,3 @@
-using Dalvodex.App.Helper;
 using Dalvodex.Api.Entity.Common.Models.Entities.Security.Tasks;
 using Dalvodex.App.ViewModels.Tasks;
 using System;

@@ -1,8 +1,6 @@
-using Dalvodex.Api.Entity.Common.Entrada.Dto;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Dalvodex.App.Models.Enums.SalidaEnum;
 
 namespace Dalvodex.App.Views.Templates
 {

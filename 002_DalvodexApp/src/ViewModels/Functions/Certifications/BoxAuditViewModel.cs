@@ -246,9 +246,9 @@ public class BoxAuditViewModel : BaseViewModel
                 return;
             }
 
-            // After a token refresh the lookup runs again, but this call also continues with the
-            // failed response.
+            // After a token refresh the lookup runs again.
             GetTasks();
+            return;
         }
 
         var listInformation = new List<PickingTasksVo1>(await this.ConvertListData<PickingTasksVo1>(response));
@@ -291,6 +291,7 @@ public class BoxAuditViewModel : BaseViewModel
             }
 
             GetTasks();
+            return;
         }
 
         var list = new List<PickingTasklinesVo4>(await this.ConvertListData<PickingTasklinesVo4>(response));
@@ -369,6 +370,7 @@ public class BoxAuditViewModel : BaseViewModel
             }
 
             GetTasks();
+            return;
         }
 
         var data = new List<string>(await this.ConvertListData<string>(response));

@@ -133,6 +133,15 @@ namespace Dalvodex.App.ViewModels.Functions.Certifications
             }
         }
 
+        public CalculatorViewModel()
+        {
+            SelectNumber = new Command<string>(OnSelectNumber);
+            SelectOperator = new Command<string>(OnSelectOperator);
+            Clear = new Command(OnClear);
+            Calcular = new Command(OnCalculate);
+            OnClear();
+        }
+
         /// <summary>
         /// An operator that is not one of the four symbols gives 0. Division by zero follows double
         /// rules and gives infinity or NaN.

@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using System.Windows.Input;
 using Dalvodex.Api.Entity.Common.Models.Entities.Queries.DTO;
-using Dalvodex.App.Utility;
 using Dalvodex.Api.Entity.Common.Models.Entities.Functions.DTO;
 using Xamarin.Forms.Internals;
 using Xamarin.CommunityToolkit.ObjectModel;
@@ -301,6 +300,7 @@ namespace Dalvodex.App.ViewModels.Functions.Certifications
                     return;
                 }               
                 GetTasks();
+                return;
             }
             List<PickingTasksVo1> resultListTask = (await ConvertListData<PickingTasksVo1>(apiGetTaks)).ToList();
             // Exactly one task must come back; zero or several results are both treated as not
@@ -352,6 +352,7 @@ namespace Dalvodex.App.ViewModels.Functions.Certifications
                     return;
                 }                
                 GetTasks();
+                return;
             }
             List<PickingTasklinesVo4> resultListTask = (await ConvertListData<PickingTasklinesVo4>(apiGetTaks)).ToList();
             // Both sums are computed over the same list that fills PickingTasklines, so the
@@ -492,6 +493,7 @@ namespace Dalvodex.App.ViewModels.Functions.Certifications
                     return;
                 }
                 GetTasks();
+                return;
             }
             List<PickingTasklinesVo4> resultListTask = (await ConvertListData<PickingTasklinesVo4>(apiGetTaksUbication)).ToList();
             decimal? totalSelected = resultListTask.Sum(t => t.TplQtySelected);
@@ -549,6 +551,7 @@ namespace Dalvodex.App.ViewModels.Functions.Certifications
                     return;
                 }                
                 GetTasks();
+                return;
             }
             // Focus returns to the code field before the answer is read, so the next scan can
             // follow right away.

@@ -419,9 +419,7 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
         {
             
             LPNCode = "";
-            // This message name differs from the one the save validation sends. Only subscribers
-            // to this name receive the focus request.
-            MessagingCenter.Send("SetFocusInbTsk", "SetFocusInbTsk", "TxtLpn");
+            MessagingCenter.Send("SetFocusOrderInbTsk", "SetFocusOrderInbTsk", "TxtLpn");
         }
         
         /// <summary>

@@ -4,10 +4,8 @@ using Dalvodex.Api.Entity.Common.Models.Entities.Functions.DTO;
 using Dalvodex.Api.Entity.Common.Models.Entities.Queries;
 using Dalvodex.Api.Entity.Common.Models.Entities.Queries.DTO;
 using Dalvodex.Api.Entity.Common.Models.Entities.Security.Tasks;
-using Dalvodex.App.Common;
-using Dalvodex.App.Helper;
 using Dalvodex.App.Models.Functions;
-using Dalvodex.App.Views.Functions.InpReq;
+using Dalvodex.App.Views.Functions.InpRequest;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -265,8 +263,8 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
         {
             // Unsubscribe first, because each new instance of this view model subscribes again.
             // Without it, stale instances would keep receiving provider picks.
-            MessagingCenter.Unsubscribe<string, VmtProvidersVo1>("FunctionInpRquestProvider", "FunctionInpRquestProvider");
-            MessagingCenter.Subscribe<string, VmtProvidersVo1>("FunctionInpRquestProvider", "FunctionInpRquestProvider", (sender, arg) =>
+            MessagingCenter.Unsubscribe<string, Models.Functions.VmtProvidersVo1>("FunctionInpRquestProvider", "FunctionInpRquestProvider");
+            MessagingCenter.Subscribe<string, Models.Functions.VmtProvidersVo1>("FunctionInpRquestProvider", "FunctionInpRquestProvider", (sender, arg) =>
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
@@ -341,8 +339,7 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
             // type and lines come from it, and the lines are fetched from the backend.
             if (!string.IsNullOrEmpty(OrderString))
             {
-                // Null when no loaded type matches the order's type id; OnSaveCommand then
-                // dereferences TypeOrder.
+                // Null when no loaded type matches the order's type id; saving then asks for it.
                 TypeOrder = TypeOrders.Where(t => t.IbtId == InbOrder.IboInboundtypeId).FirstOrDefault();
                 IsPedidoVisible = true;
                 Provider = InbOrder.PrvName;
@@ -371,7 +368,7 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
                 var login = GlobalSetting.GetInstance().Login;
                 var task = GlobalSetting.GetInstance().Task;
 
-                string _inboundorderid = InbOrder.IboId;
+                long _inboundorderid = InbOrder.IboId;
                 string _node = login.selectedNode;
 
                 HttpResponseMessage apiGetOrders = await ApiManager.GetInboundOrderlines(_inboundorderid, _node);
@@ -527,8 +524,7 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
             {
                 messageMissingField += "- Proveedor \n";
             }
-            // Throws when no type is selected, since TypeOrder is null.
-            if (string.IsNullOrEmpty(TypeOrder.IbtDescription))
+            if (string.IsNullOrEmpty(TypeOrder?.IbtDescription))
             {
                 messageMissingField += "- Almacen \n";
             }

@@ -263,9 +263,7 @@ public class FunctionSearchProviderViewModel : BaseViewModel
             PageDialog.HideLoading();
             if (!resp.IsSuccessStatusCode)
             {
-                // When the token is refreshed, the search is started again, but this call also
-                // carries on and parses the failed response. A failure while parsing is swallowed
-                // by the catch below.
+                // When the token is refreshed, the search is started again.
                 if (!await IsRefreshToken(resp))
                 {
                     NoSuccessApi("No se pudo obtener los datos");
@@ -274,6 +272,7 @@ public class FunctionSearchProviderViewModel : BaseViewModel
                 else
                 {
                     GetData();
+                    return;
                 }
             }
 
@@ -341,7 +340,7 @@ public class FunctionSearchProviderViewModel : BaseViewModel
 
     /// <summary>
     /// This is the paging variant of GetData. It sends a caller-built row range and keeps CodeAux
-    /// as it is. A refreshed token falls back to GetData, which searches with the current Code.
+    /// as it is. A refreshed token sends the same range again.
     /// </summary>
     private async void CallApi(VmtProvidersVo1Dto vinInboundOrder)
     {
@@ -359,7 +358,8 @@ public class FunctionSearchProviderViewModel : BaseViewModel
                 }
                 else
                 {
-                    GetData();
+                    CallApi(vinInboundOrder);
+                    return;
                 }
             }
 

@@ -4,8 +4,7 @@ using Dalvodex.Api.Entity.Common.Models.Entities.Security.Tasks;
 using Dalvodex.Api.Entity.Common.Models.Entities.Tasks;
 using Dalvodex.App.ViewModels.Tasks.Templates;
 using Dalvodex.App.Views.Tasks.Inventory;
-using Dalvodex.App.Views.Tasks.Shell;
-using Dalvodex.App.Views.Tasks.Templates.PurchaseOrders;
+using Dalvodex.App.Views.Tasks;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -1310,9 +1309,10 @@ namespace Dalvodex.App.ViewModels.Tasks.Inventory
 
                 decimal numQtyPack = 0;
                 decimal numUOMEach = 0;
-                // When the pack button is visible, packs of the selected unit are added. Example:
-                // 2 packs with ItuEachValue 10 add 20. A null SelectedPick throws here.
-                if (btnPanelAltQty.IsVisible)
+                // Packs of the selected unit are added whenever the pack panel is the quantity
+                // input (items without serials). Example: 2 packs with ItuEachValue 10 add 20. A
+                // null SelectedPick throws here.
+                if (!LnkCantidad.IsVisible)
                 {
                     numQtyPack = Convert.ToDecimal(TxtQtyPack);
                     numUOMEach = SelectedPick.ItuEachValue;
@@ -1355,7 +1355,7 @@ namespace Dalvodex.App.ViewModels.Tasks.Inventory
                     Lot = TxtLote.Text.Trim(),
                     CreatedDate = TxtFechaFabricacion.Text.Trim() == string.Empty ? string.Empty : TxtFechaFabricacion.Text,
                     ExpDate = TxtFechaVencimiento.Text.Trim() == string.Empty ? string.Empty : TxtFechaVencimiento.Text,
-                    Wheigh = Convert.ToInt64(Peso),
+                    Wheigh = Peso,
                     SerialNumbers = SerialNumbersString,
                     Fields = string.Empty,
                     TaskId= Task.TskId,
@@ -1364,7 +1364,8 @@ namespace Dalvodex.App.ViewModels.Tasks.Inventory
                     Qty = numQty,
                     QualityStateId = intQualityStateId,
                     LpiId = 0,
-                    LpnId = LpnId
+                    LpnId = LpnId,
+                    LpnCode = TxtLpn.Text.Trim()
                 };
 
                 var responseCreate = await ApiManager.CreateCountInventory(model);

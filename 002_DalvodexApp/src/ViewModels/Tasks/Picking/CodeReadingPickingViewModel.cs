@@ -1,8 +1,6 @@
 using Acr.UserDialogs;
 using Newtonsoft.Json;
-using Dalvodex.Api.Entity.Common.Models.Entities.Auth.Access;
 using Dalvodex.App.Models.Tasks;
-using Dalvodex.App.Views.Tasks.Popups;
 using Dalvodex.Entity.Common.Models.Entities.Tasks;
 using System;
 using System.Windows.Input;

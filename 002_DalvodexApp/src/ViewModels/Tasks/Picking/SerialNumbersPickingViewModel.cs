@@ -1,4 +1,3 @@
-using Dalvodex.Api.Entity.Common.Models.Entities.Auth.Access;
 using Dalvodex.Entity.Common.Models.Entities.Tasks;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Dalvodex.Api.Entity.Common.ViewModels.Functions.Certification;
 using Dalvodex.App.ViewModels.Functions.Certifications;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

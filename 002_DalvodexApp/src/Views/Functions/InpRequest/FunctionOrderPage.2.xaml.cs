@@ -4,14 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Dalvodex.App.Views.Functions.InpRequest
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FunctionOrderPage : ContentPage
     {
-        public FunctionOrderPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// The page tree is built here instead of in XAML, so every binding path below is resolved
         /// against the BindingContext the caller assigns; none is set in this file.
@@ -108,8 +102,7 @@ namespace Dalvodex.App.Views.Functions.InpRequest
 
             var linesLayout = new StackLayout { Margin = new Thickness(0, 0, 0, 80) };
             linesLayout.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("InboundOrderlinesList"));
-            var lineTemplate = new OrderLineTemplate { root = this };
-            BindableLayout.SetItemTemplate(linesLayout, new DataTemplate(lineTemplate.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(linesLayout, new DataTemplate(CreateOrderItemView));
 
             var detailLayout = new StackLayout();
             detailLayout.Children.Add(totalLabel);

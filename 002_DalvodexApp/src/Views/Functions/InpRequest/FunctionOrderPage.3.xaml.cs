@@ -3,14 +3,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Dalvodex.App.Views.Functions.InpRequest;
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class FunctionOrderPage : ContentPage
 {
-	public FunctionOrderPage()
-	{
-		InitializeComponent();
-	}
-
 	private View CreateOrderItemView()
 	{
 		// Each call builds a new card tree.
@@ -101,7 +95,7 @@ public partial class FunctionOrderPage : ContentPage
 		expander.Header = header;
 		// Detail content is built from a template, so it is created only when the card expands
 		// rather than for every card up front.
-		expander.ContentTemplate = new DataTemplate(CreateOrderItemDetailView);
+		expander.ContentTemplate = CreateIolDetailTemplate();
 
 		frame.Content = expander;
 		return frame;

@@ -1,29 +1,14 @@
 using System;
 using Acr.UserDialogs;
-using Dalvodex.App.Api.Rest.Configuration;
-using Dalvodex.App.Common;
-using Dalvodex.App.Extensions;
-using Dalvodex.App.Services.Sessions;
 using Dalvodex.App.ViewModels.Functions;
-using Dalvodex.App.Views.Mantains.Security;
-using Dalvodex.App.Views.Modals;
-using Dalvodex.App.Views.Modals.Common.Message.icons;
-using Dalvodex.Common;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Dalvodex.Common.Ware.Iol.AddIolExceptionInpRequestCommand;
 
 namespace Dalvodex.App.Views.Functions.InpRequest
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FunctionOrderPage : ContentPage
     {
-        public FunctionOrderPage()
-        {
-            InitializeComponent();
-        }
-
         private static DataTemplate CreateIolDetailTemplate()
         {
             // The factory runs once per realized item, so every cell gets its own labels; a shared

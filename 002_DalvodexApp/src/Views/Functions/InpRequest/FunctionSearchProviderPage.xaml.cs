@@ -1,5 +1,3 @@
-using Dalvodex.App.Common;
-using Dalvodex.App.Helpers;
 using Dalvodex.App.ViewModels.Functions.InpRequest;
 using System;
 

@@ -42,8 +42,8 @@ namespace Dalvodex.App.Views.Tasks.Inventory
         private void InitMessaginCenter()
         {
             //Codigo para el ingreso de inventario
-            MessagingCenter.Unsubscribe<string>("SetFocusInbTsk", "SetFocusInbTsk");
-            MessagingCenter.Subscribe<string>("SetFocusInbTsk", "SetFocusInbTsk", (sender) =>
+            MessagingCenter.Unsubscribe<string, string>("SetFocusInbTsk", "SetFocusInbTsk");
+            MessagingCenter.Subscribe<string, string>("SetFocusInbTsk", "SetFocusInbTsk", (sender, arg) =>
             {
                 // Messages can arrive off the UI thread, and focus changes must run on the main
                 // thread.

@@ -22,6 +22,11 @@ namespace  Dalvodex.Api.Entity.Common.Models.Entities.Tasks
 
         [Required]
         public decimal LpnId { get; set; }
+        /// <summary>
+        /// The LPN's code when its id is not known (a count added by hand, the LPN typed or
+        /// generated).
+        /// </summary>
+        public string LpnCode { get; set; } = "";
 
         [Required]
         public long LpiId { get; set; }
