@@ -101,7 +101,7 @@ namespace Xamarin.Forms
 
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException("no network images on the stand-in");
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("no isolated storage on the stand-in");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new Xamarin.Forms.Platform.Android.AppStorage();
 
         public void OpenUriAction(Uri uri) { }
 
@@ -173,5 +173,28 @@ namespace Xamarin.Forms
     public sealed class SystemResourcesProvider : ISystemResourcesProvider
     {
         public IResourceDictionary GetSystemResources() => new ResourceDictionary();
+    }
+}
+
+namespace Xamarin.Forms.Platform.Android
+{
+    using System;
+    using System.IO;
+    using System.Threading.Tasks;
+    using Xamarin.Forms.Internals;
+
+    /// <summary>The app's own storage (Forms keeps its image cache there): a folder of the machine's temp directory.</summary>
+    sealed class AppStorage : IIsolatedStorageFile
+    {
+        static readonly string root = Path.Combine(Path.GetTempPath(), "dalvodex-app-storage");
+
+        static string Full(string path) => Path.Combine(root, path.TrimStart('/', '\\'));
+
+        public Task CreateDirectoryAsync(string path) { Directory.CreateDirectory(Full(path)); return Task.CompletedTask; }
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => Task.FromResult<Stream>(File.Open(Full(path), mode, access));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(File.Open(Full(path), mode, access, share));
     }
 }
