@@ -171,6 +171,7 @@ namespace StandIn.Device
                         case "toggle": Toggle(arg); break;
                         case "choose": Choose(Find(Read().Nodes.Where(n => n.Kind == "row"), arg, "list row")); break;
                         case "back": Back(); break;
+                        case "refresh": Refresh(); break;
                         case "answer": Answer(arg); break;
                         case "go": navigation = (Shell.Current ?? throw new PhoneException("the app has no Shell")).GoToAsync(arg); break;
                         default: throw new PhoneException($"unknown command \"{verb}\" (see README-commands.md)");
@@ -193,7 +194,11 @@ namespace StandIn.Device
 
         void Tap(string name)
         {
-            var node = Find(Read().Nodes.Where(n => n.Kind is "button" or "label" or "toolbar" or "menu" or "tab"), name, "button, label or item");
+            var nodes = Read().Nodes.Where(n => n.Kind is "button" or "label" or "toolbar" or "menu" or "tab").ToList();
+            // "#N" is the Nth button on the screen (for buttons without a text of their own).
+            var node = name.StartsWith('#') && int.TryParse(name[1..], out var nth)
+                ? nodes.Where(n => n.Kind == "button").ElementAtOrDefault(nth - 1) ?? throw new PhoneException($"there is no button {name}")
+                : nodes.FirstOrDefault(n => n.Keys.Any(k => k?.Trim() == name.Trim())) ?? Find(nodes, name, "button, label or item");
             switch (node.Element)
             {
                 case VisualElement { IsEnabled: false }:
@@ -231,6 +236,20 @@ namespace StandIn.Device
                 }
             }
             throw new PhoneException($"nothing happens on a tap on \"{name}\" (no tap gesture, button or list row)");
+        }
+
+        /// <summary>Pulls the screen's list down: its RefreshView refreshes (or a ListView with pull-to-refresh).</summary>
+        static void Refresh()
+        {
+            var main = Application.Current.MainPage;
+            var page = main.Navigation.ModalStack.LastOrDefault() ?? (main is Shell shell ? shell.CurrentPage : main);
+            static IEnumerable<Element> Tree(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
+            switch (Tree(page).FirstOrDefault(e => e is RefreshView { IsVisible: true } or ListView { IsPullToRefreshEnabled: true, IsVisible: true }))
+            {
+                case RefreshView view: view.IsRefreshing = true; break;
+                case ListView list: list.BeginRefresh(); break;
+                default: throw new PhoneException("there is nothing to pull to refresh on this screen");
+            }
         }
 
         /// <summary>Fires the view's first tap gesture (a span's first); false if it has none.</summary>

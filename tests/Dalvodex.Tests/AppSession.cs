@@ -27,6 +27,8 @@ public sealed class AppSession : IDisposable
         GlobalSetting.Servidor = Server.Address() + "/";
         // A phone starts with a fresh session, as after installing the app.
         typeof(GlobalSetting).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.SetValue(null, null);
+        // The shared location helper keeps the API client of its first use: a new one for this server.
+        DependencyService.Register<Dalvodex.App.ViewModels.Base.IBaseHelpers, Dalvodex.App.ViewModels.Base.BaseHelpers>();
         Phone = Phone.Start(idiom);
     }
 

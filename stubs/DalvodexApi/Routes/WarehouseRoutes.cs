@@ -17,6 +17,9 @@ public static class WarehouseRoutes
         // ServiceResponse<string>: one new LPN code
         app.Get("/api/GetLpnNextCode", c => Reply.Row(c.Store.Warehouse.NextLpnCode(c.Arg<string>("node"))));
 
+        // ServiceResponse<VmtIteminboundWorksVo1>: the works items take on receipt
+        app.Get("/api/GetIteminboundWorks", c => Reply.Rows(c.Store.Warehouse.InboundWorks(c.Query<VmtIteminboundWorksVo1Query>())));
+
         // ServiceResponse<bool>: the token is accepted (the legacy services ask before each call)
         app.Get("/api/GetResponse", c => Reply.Row(true));
     }

@@ -97,6 +97,8 @@ public partial class WarehouseArea : Area
     public List<LpnItemRow> LpnItems { get; set; } = new List<LpnItemRow>();
     public List<TmtQualityState> QaStates { get; set; } = new List<TmtQualityState>();
     public List<ProviderRow> Providers { get; set; } = new List<ProviderRow>();
+    /// <summary>The works (labelling, inspection...) an item takes on receipt at an owner's depot.</summary>
+    public List<VmtIteminboundWorksVo1> ItemInboundWorks { get; set; } = new List<VmtIteminboundWorksVo1>();
     /// <summary>The number of the next LPN code each node gives (GetLpnNextCode).</summary>
     public long NextLpnNumber { get; set; } = 1;
     public string LpnPrefix { get; set; } = "LPN";
@@ -160,6 +162,11 @@ public partial class WarehouseArea : Area
     /// <summary>GetQAStatesByOwner: the owner's enabled quality states.</summary>
     public List<TmtQualityState> QaStatesOf(long ownerId) =>
         QaStates.Where(s => s.QstOwnerId == ownerId && s.QstEnabled != "N").OrderBy(s => s.QstSequence).ToList();
+
+    /// <summary>GetIteminboundWorks: the enabled works of the owner's depot, for one item when asked.</summary>
+    public List<VmtIteminboundWorksVo1> InboundWorks(VmtIteminboundWorksVo1Query q) =>
+        ItemInboundWorks.Where(w => w.IwkEnabled != "N" && (q.IwkOwnerId == 0 || w.IwkOwnerId == q.IwkOwnerId)
+                && (q.IwkDepotId == 0 || w.IwkDepotId == q.IwkDepotId) && (q.IiwItemId == 0 || w.IiwItemId == q.IiwItemId)).ToList();
 
     /// <summary>GetLpnNextCode: a new LPN code, never given before.</summary>
     public string NextLpnCode(string node)

@@ -165,23 +165,23 @@ namespace Dalvodex.App.ViewModels.Queries
             PageDialog.HideLoading();
 
             // On failure every field bound to a previous result is cleared before the refresh
-            // check, so a retry starts from a blank screen.
+            // check, so a retry starts from a blank screen; the code is cleared only when no retry
+            // follows.
             if (!lResponse.IsSuccessStatusCode)
             {
                 QueryLocations = new ObservableCollection<TinLpnVo3Model>();
-                LpnCode = "";
                 LpnCodeAux = "";
                 ShowDivider = false;
                 Ubication = "";
 
                 if (await IsRefreshToken(lResponse))
                 {
-                    // Not awaited, and LpnCode was just set to "", so this retry returns at the
-                    // empty-code check without sending anything.
+                    // Not awaited; LpnCode still holds the code, so the retry sends it again.
                     SearchLpn();
                     return;
                 }
 
+                LpnCode = "";
                 NoSuccessApi("El código de etiqueta (LPN) no existe.");
                 return;
             }

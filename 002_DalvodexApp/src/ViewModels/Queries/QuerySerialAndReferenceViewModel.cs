@@ -98,6 +98,9 @@ namespace Dalvodex.App.ViewModels.Queries
             IsRefreshing = false;
             if (string.IsNullOrEmpty(Code))
                 return;
+            // A new criterion starts a new selection; a refresh (the same criterion) keeps it.
+            if (Code != CodeAux)
+                QuerysSelected = new List<TinLpnVo6Model>();
             PageDialog.ShowLoading("Obteniendo Consulta");
             var login = GlobalSetting.GetInstance().Login;
             // These flags are stored on Check, so Next and Previous send the same filters as the
@@ -191,9 +194,8 @@ namespace Dalvodex.App.ViewModels.Queries
                         // Sorting is offered only when the page has more than 3 rows.
                         IsVisibleSearch = QueryLocations.Count() > 3 ? true : false;
                         IsEnabledNavigation();
-                        // Selections are kept in QuerysSelected across pages and refreshes.
-                        // Matching is by No, so a new row with the same number as an earlier pick
-                        // is marked selected again.
+                        // Selections are kept in QuerysSelected across pages and refreshes of
+                        // the same criterion, matched by No (the row number).
                         TakeSelectedItems();
                     }
                     else
@@ -216,8 +218,7 @@ namespace Dalvodex.App.ViewModels.Queries
                 CodeAux = "";
                 HaveQuerys = false;
                 // After a failed call the results and CodeAux are cleared first. If the token was
-                // refreshed, the search is retried. A paging call also retries through SearchLpn,
-                // which reads Code, so the retry only runs if Code still holds text.
+                // refreshed, the search is retried (Code still holds the text).
                 if (!await IsRefreshToken(responseServer))
                 {
                     NoSuccessApi("No se pudo obtener los datos");
@@ -362,14 +363,14 @@ namespace Dalvodex.App.ViewModels.Queries
             else
             {
                 QueryLocations = new ObservableCollection<TinLpnVo6Model>();
-                CodeAux = "";
                 HaveQuerys = false;
                 if (!await IsRefreshToken(responseServer))
                 {
+                    CodeAux = "";
                     NoSuccessApi("No se pudo obtener los datos");
                     return;
                 }
-                SearchLpn();
+                CallApi(queryLpn);
             }
 
         }
@@ -430,7 +431,8 @@ namespace Dalvodex.App.ViewModels.Queries
                     QuerysSelected.Add(tinLpnVo6Model);
                 } else
                 {
-                    QuerysSelected.Remove(tinLpnVo6Model);
+                    // By No: after paging or a refresh the selected row is another instance.
+                    QuerysSelected.RemoveAll(q => q.No == tinLpnVo6Model.No);
                 }
                 // Duplicates are removed by No, keeping the first entry. A reference that was
                 // added again is collapsed here. Because a new list is assigned, the

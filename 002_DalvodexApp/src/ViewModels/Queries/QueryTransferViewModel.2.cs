@@ -223,8 +223,6 @@ namespace Dalvodex.App.ViewModels.Queries
             {
                 UbicationDestino = LpnDestinoFounds.FirstOrDefault().Ubicacion;
                 LpnCodeDestinoAux = LpnCodeDestino;
-                // The input is cleared only after the code has been copied to LpnCodeDestinoAux.
-                LpnCodeDestino = "";
             }
             else
             {
@@ -261,6 +259,9 @@ namespace Dalvodex.App.ViewModels.Queries
             // Only the first returned id is used. If the list is empty, DstLpnId stays null and
             // the transfer is refused.
             DstLpnId = dstLpnId.FirstOrDefault();
+            // The input is cleared only once both lookups succeeded, so a retry after a token
+            // refresh still has the code.
+            LpnCodeDestino = "";
 
 
         }

@@ -1,0 +1,118 @@
+using Xamarin.Forms;
+using Xunit;
+
+namespace Dalvodex.Tests;
+
+/// <summary>Certifications: the menus, box audit with the calculator, balance picking on a phone and a tablet (issue 14).</summary>
+public class CertificationsTests
+{
+    const string Output = "tap Funciones\ntap Certificaciones\ntap Salida\n";
+
+    static decimal[] Lines(AppSession app, Func<Dalvodex.Stubs.Api.Store.CertPickingLineRow, decimal> qty) =>
+        app.Read(s => s.Certifications.PickingLines.Where(l => l.TpkId == 2001).OrderBy(l => l.TplId).Select(qty).ToArray());
+
+    [Fact]
+    public void TheMenusOpenTheCertifications()
+    {
+        using var app = AppSession.SignedIn();
+        var screen = app.Run("tap Funciones\ntap Certificaciones\ntap Entrada");
+        Assert.Contains("== Certificaciones ==", screen);
+        Assert.Contains("\nEntrada\nSalida", screen);
+
+        screen = app.Run("tap Salida");
+        Assert.Contains("\nPicking Ciego\nPicking de Saldos\nAuditoría de Cajas\nAuditoria por Transporte", screen);
+        Assert.Contains("== Lectura de Saldos ==", app.Run("tap Picking de Saldos"));
+        Assert.Contains("== Auditoria de Cajas ==", app.Run("back\ntap Auditoría de Cajas"));
+    }
+
+    [Fact]
+    public void ABoxAuditValidatesWhatWasPicked()
+    {
+        using var app = AppSession.SignedIn();
+        var screen = app.Run(Output + "tap Auditoría de Cajas\nenter Tarea=1401");
+        Assert.Contains("!! alert \"Alerta\": La tarea ingresada no tiene un estado valido", screen);
+        Assert.Contains("!! alert \"Alerta\": No se ha encontrado ninguna tarea", app.Run("answer\nenter Tarea=99"));
+
+        screen = app.Run("answer\nenter Tarea=1003");
+        Assert.Contains("Total Registros: 3\n  1) 7701001 | Café molido 500 g | Requerido | 12.0 | Alistada | 12.0 | Registrada | 0.0", screen);
+        Assert.Contains("entry #3: \"1\"\nicon:f1ec\n0.0 / 14.0", screen);
+
+        screen = app.Run("type #3=12\nenter Código=7701001");
+        Assert.Contains("Registrada | 12.0\n", screen);
+        Assert.Contains("entry #3: \"1\"\nicon:f1ec\n12.0 / 14.0", screen);
+        Assert.Equal(new[] { 12m, 0m, 0m }, Lines(app, l => l.QtyValidated));
+
+        screen = app.Run("tap Terminar");
+        Assert.Contains("(toast: Se ha finalizado con éxito)", screen);
+        Assert.Contains("entry #1 Tarea: \"\"", screen);
+    }
+
+    [Fact]
+    public void AnAuditRefusesACodeOffTheTaskOrMoreThanPicked()
+    {
+        using var app = AppSession.SignedIn();
+        var screen = app.Run(Output + "tap Auditoría de Cajas\nenter Tarea=1003\nenter Código=9999");
+        Assert.Contains("!! alert \"Error\": El código 9999 no pertenece a la tarea 1003", screen);
+
+        screen = app.Run("answer\ntype #3=5\nenter Código=7701002");
+        Assert.Contains("!! alert \"Error\": La cantidad 5 supera la cantidad seleccionada sin validar (2) del código 7701002", screen);
+        Assert.Equal(new[] { 0m, 0m, 0m }, Lines(app, l => l.QtyValidated));
+    }
+
+    [Fact]
+    public void TheCalculatorGivesTheAuditItsQuantity()
+    {
+        using var app = AppSession.SignedIn();
+        var screen = app.Run(Output + "tap Auditoría de Cajas\nenter Tarea=1003\ntap icon:f1ec");
+        Assert.Contains("== Calculadora ==", screen);
+        Assert.Contains("\n0\n[7]", screen);
+        Assert.Contains("\n12\n[7]", app.Run("tap 1\ntap 2"));
+
+        screen = app.Run("tap C\ntap 4\ntap +\ntap 2\ntap =");
+        Assert.Contains("== Auditoria de Cajas ==", screen);
+        Assert.Contains("entry #3: \"6\"", screen);
+
+        app.Run("enter Código=7701001");
+        Assert.Equal(new[] { 6m, 0m, 0m }, Lines(app, l => l.QtyValidated));
+    }
+
+    [Fact]
+    public void BalancePickingTakesWhatIsLeftLocationByLocation()
+    {
+        using var app = AppSession.SignedIn();
+        var screen = app.Run(Output + "tap Picking de Saldos\nenter Tarea=1003");
+        Assert.Contains("switch #1 Mantener ubicación.: on\nTotal Registros: 3\n", screen);
+        Assert.Contains("14.0 / 17.0", screen);
+
+        screen = app.Run("enter Ubicación=A-01-01\nenter Código=7701002");
+        Assert.Contains("!! alert \"Terminada\": La tarea ha finalizado exitosamente", screen);
+        Assert.Contains("Total Registros: 2\n", screen);
+        Assert.Contains("15.0 / 15.0", screen);
+
+        screen = app.Run("answer\nenter Ubicación=A-02-01\nenter Código=7701001");
+        Assert.Contains("(toast: El código 7701001 no se alista en la ubicación A-02-01)", screen);
+
+        screen = app.Run("enter Código=7701004");
+        Assert.Contains("1.0 / 2.0", screen);
+        Assert.Equal("WP", app.Read(s => s.Tasks.Find("CENTRAL", 1003).TskState));
+
+        screen = app.Run("enter Código=7701004");
+        Assert.Contains("!! alert \"Terminada\": La tarea ha finalizado exitosamente", screen);
+        Assert.Equal(new[] { 12m, 3m, 2m }, Lines(app, l => l.QtySelected));
+        Assert.Equal("CP", app.Read(s => s.Tasks.Find("CENTRAL", 1003).TskState));
+    }
+
+    [Fact]
+    public void OnATabletBalancePickingShowsThreeColumns()
+    {
+        using var app = AppSession.SignedIn(TargetIdiom.Tablet);
+        var screen = app.Run(Output + "tap Picking de Saldos\nenter Tarea=1003");
+        Assert.Contains("No Alistado\nTotal Registros: 1\n  1) 7701004", screen);
+        Assert.Contains("En Curso\nTotal Registros: 1\n  2) 7701002", screen);
+        Assert.Contains("Alistado\nTotal Registros: 1\n  3) 7701001", screen);
+
+        screen = app.Run("enter Ubicación=A-01-01\nenter Código=7701002\nanswer\nenter Ubicación\n");
+        Assert.Contains("En Curso\nTotal Registros: 0\nAlistado\nTotal Registros: 2\n", screen);
+        Assert.Equal(new[] { 12m, 3m, 0m }, Lines(app, l => l.QtySelected));
+    }
+}
