@@ -83,7 +83,7 @@ namespace StandIn.Device
 
         static Page Visible(Page page) => page switch
         {
-            Shell s => s.CurrentPage ?? s,
+            Shell s => s.CurrentPage is Page current ? Visible(current) : s,
             NavigationPage n => Visible(n.CurrentPage),
             TabbedPage t when t.CurrentPage != null => Visible(t.CurrentPage),
             FlyoutPage f => Visible(f.Detail),

@@ -1,5 +1,3 @@
-using Dalvodex.App.Models.Querys;
-using Xamarin.Forms;
 using Xunit;
 
 namespace Dalvodex.Tests;
@@ -51,9 +49,6 @@ public class FunctionsTests
         Assert.Equal(9112, app.Read(s => s.Warehouse.Lpn(1).LocationId));
     }
 
-    static string SelectRow(AppSession app, string sku) => QueriesTests.Press(app, null, page =>
-        QueriesTests.Tree(page).OfType<Button>().First(b => (b.BindingContext as TinLpnVo3WithCheckModel)?.Sku == sku));
-
     [Fact]
     public void AQuantityOfAnOriginLineMovesIntoTheDestination()
     {
@@ -61,7 +56,7 @@ public class FunctionsTests
         var screen = app.Run("tap Funciones\ntap Traslados\nenter Codigo=LPN000005");
         Assert.Contains("LPN000005\nB-01-01\n", screen);
 
-        screen = SelectRow(app, "7701001");
+        screen = app.Run("tap #2");
         Assert.Contains("Sku: 7701001\nUnidades: 60.0\n", screen);
         screen = app.Run("type Unidades=61\ntap Ejecutar Transacción");
         Assert.Contains("!! alert \"Error\": La cantidad no puede ser mayor a 60", screen);

@@ -1,3 +1,4 @@
+using Dalvodex.Api.Entity.Common.Models.Entities.Functions.DTO;
 using Xunit;
 
 namespace Dalvodex.Tests;
@@ -23,6 +24,10 @@ public class OrdersTests
 
         screen = app.Run("enter Buscar=sabana");
         Assert.Contains("Total Pedidos: 1\n  1) Pedido: 5002 | Documento: FV-5002", screen);
+
+        // Another operator enters an order for the same provider; pulling the list down shows it.
+        app.Read(s => s.Inbound.Save(new CreateInboundOrderDto { NodeName = "CENTRAL", OwnerId = 41, DepotId = 31, Order = "DOC-90", Invoice = "FV-90", Date = "14/05/2024", ServiceDate = "14/05/2024", ProviderId = 3, InboundTypeId = 1 }));
+        Assert.Contains("Total Pedidos: 2\n  1) Pedido: 6002 | Documento: FV-90", app.Run("refresh"));
     }
 
     [Fact]

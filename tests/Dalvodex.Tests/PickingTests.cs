@@ -59,7 +59,7 @@ public class PickingTests
     {
         using var app = Order();
         var screen = app.Run("tap LPNs");
-        Assert.Contains("1) [] | LPN007110 | Abierto", screen);
+        Assert.Contains($"1) [{ReadLpn}] | LPN007110 | Abierto", screen);
         Assert.DoesNotContain("Codigo", screen);
 
         screen = app.Run("tap " + ReadLpn);
@@ -199,8 +199,10 @@ public class PickingTests
     [Fact]
     public void ThePagesNothingOpensOpenByTheirRoutes()
     {
-        using var app = AppSession.SignedIn();
-        Assert.StartsWith("== Recoger ==", app.Run("go PickingTaskTabbedPage"));
+        using var app = Pick();
+        var screen = app.Run("go PickingTaskTabbedPage");
+        Assert.Contains("tab: [Linea Actual] [Detalle] [Lista de Picking]", screen);
+        Assert.DoesNotContain("!!", screen);
         Assert.Contains("Lpn: PL124323\nLocalizacion: P20-20-10-2\n", app.Run("back\ngo CurrentLinePickingTaskPage"));
         Assert.Contains("1) Lpn: 123 | Sku: 1234123412 | Descripcion: Test Desc", app.Run("back\ngo ListPickingTasksPage"));
         Assert.Contains("Welcome to Xamarin.Forms!", app.Run("back\ngo ChangeLpnPickingPage"));

@@ -8,27 +8,16 @@ public class QueriesTests
 {
     const string Search = "tap Consultas\ntap Serial / Referencia\n";
 
-    /// <summary>Taps what has no text to name it by on the device: an icon-only toolbar item or button
-    /// (by its glyph), or the first button find gives.</summary>
-    internal static string Press(AppSession app, string glyph, Func<Page, Button> find = null)
+    /// <summary>The search's menu: an icon-only toolbar item, which the device can't name.</summary>
+    static string Menu(AppSession app)
     {
         app.Phone.OnMainThread(() =>
         {
-            var page = Shell.Current.CurrentPage;
-            var item = page.ToolbarItems.FirstOrDefault(t => (t.IconImageSource as FontImageSource)?.Glyph == glyph);
-            if (item != null)
-                ((IMenuItemController)item).Activate();
-            else
-                ((IButtonController)(find?.Invoke(page) ?? Tree(page).OfType<Button>().First(b => b.Text == glyph))).SendClicked();
+            ((IMenuItemController)Shell.Current.CurrentPage.ToolbarItems[0]).Activate();
             return 0;
         });
         return app.Run("show");
     }
-
-    internal static IEnumerable<Element> Tree(Element e) =>
-        new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
-
-    static string Menu(AppSession app) => Press(app, "\uf056");
 
     [Fact]
     public void ALocationShowsItsStockInCards()
@@ -83,7 +72,7 @@ public class QueriesTests
         Assert.Contains("20) Lpn: LPN001101", screen);
         Assert.Contains("1 de 20\nCantidad total: 26", screen);
 
-        screen = Press(app, "\uf061");
+        screen = app.Run("tap #3");
         Assert.Contains("21 de 26", screen);
         Assert.Contains("6) Lpn: LPN007102 | Sku: 7701003 | Ubicación: B-01-01", screen);
         Assert.DoesNotContain("7) Lpn", screen);
@@ -91,9 +80,7 @@ public class QueriesTests
         screen = app.Run("pick Buscador=Ubicación");
         Assert.Contains("1) Lpn: LPN007102 | Sku: 7701003 | Ubicación: B-01-01", screen);
 
-        // Pull-to-refresh: the search runs again from its first page.
-        app.Phone.OnMainThread(() => { ((RefreshView)Tree(Shell.Current.CurrentPage).First(e => e is RefreshView)).Command.Execute(null); return 0; });
-        Assert.Contains("1 de 20", app.Run("show"));
+        Assert.Contains("1 de 20", app.Run("refresh"));
     }
 
     [Fact]
@@ -101,9 +88,7 @@ public class QueriesTests
     {
         using var app = AppSession.SignedIn();
         app.Run(Search + "enter Criterio=7701003\ntap icon:f111");
-        Press(app, "\uf061");
-        Press(app, "\uf060");
-        var screen = app.Run("tap icon:f058");
+        var screen = app.Run("tap #3\ntap #2\ntap icon:f058");
         Assert.Contains("1) Lpn: LPN000002 | Sku: 7701003 | Ubicación: A-01-02 | icon:f111", screen);
         Assert.Contains("(toast: No hay ningún ítem seleccionado)", Menu(app));
     }

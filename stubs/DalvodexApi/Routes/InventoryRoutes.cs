@@ -24,6 +24,7 @@ public static class InventoryRoutes
 
         // ServiceResponse<TinInventoryCount>: the counts at the location; DeleteInventoryCount answers the one removed
         app.Get("/api/GetVinInventoryTaskCountDetailById/{id}", c => Reply.Rows(c.Store.Inventory.CountsAt(c.Id, c.Arg<string>("nodeName"), c.Arg<long?>("LocationId"))));
+        app.Get("/api/GetTinInventoryCountsById/{id}", c => Reply.Rows(c.Store.Inventory.CountsAt(c.Id, c.Arg<string>("nodeName"), c.Arg<long?>("LocationId"))));
         app.Post("/api/DeleteInventoryCount", c => Reply.Row(c.Store.Inventory.Delete(c.Body<DeleteInventoryCount>())));
 
         // ServiceResponse<TinInventoryLines>: the task's locations and their counted quantity
@@ -31,5 +32,6 @@ public static class InventoryRoutes
 
         // ServiceResponse<VinInventoryTasksRcVo1>: the recount task's lines still to count
         app.Get("/api/GetVinInventoryTaskRcVo1ById/{id}", c => Reply.Rows(c.Store.Inventory.RecountsOf(c.Id, c.Arg<string>("nodeName"))));
+        app.Get("/api/GetInventoryRCById/{id}", c => Reply.Rows(c.Store.Inventory.RecountsOf(c.Id, c.Arg<string>("nodeName"))));
     }
 }
