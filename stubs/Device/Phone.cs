@@ -174,7 +174,7 @@ namespace StandIn.Device
                         case "refresh": Refresh(); break;
                         case "answer": Answer(arg); break;
                         case "go": navigation = (Shell.Current ?? throw new PhoneException("the app has no Shell")).GoToAsync(arg); break;
-                        default: throw new PhoneException($"unknown command \"{verb}\" (see README-commands.md)");
+                        default: throw new PhoneException($"unknown command \"{verb}\" (see the README, \"Device commands\")");
                     }
                 }
                 catch (Exception e) when (e is not PhoneException)

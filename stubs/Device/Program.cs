@@ -1,5 +1,5 @@
 // The console device: starts the app as a phone does, prints its screen, then takes one command a line
-// from the keyboard or a piped file (see README-commands.md) and prints the screen after each.
+// from the keyboard or a piped file (see the README, "Device commands") and prints the screen after each.
 using System;
 using System.Text;
 

@@ -1,7 +1,6 @@
 // Stand-in for Rg.Plugins.Popup's PopupPage (the package is not served by the registry here): a
 // ContentPage shown on Xamarin.Forms' modal stack by PopupNavigation, so whatever shows the top
 // modal page (the console device) shows the popup.
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 
 namespace Rg.Plugins.Popup.Pages
@@ -11,24 +10,12 @@ namespace Rg.Plugins.Popup.Pages
         public static readonly BindableProperty CloseWhenBackgroundIsClickedProperty =
             BindableProperty.Create(nameof(CloseWhenBackgroundIsClicked), typeof(bool), typeof(PopupPage), true);
 
-        /// <summary>Whether a click outside the popup's content closes it (see SendBackgroundClick).</summary>
+        /// <summary>Whether a click outside the popup's content closes it (there is no such click here).</summary>
         public bool CloseWhenBackgroundIsClicked
         {
             get => (bool)GetValue(CloseWhenBackgroundIsClickedProperty);
             set => SetValue(CloseWhenBackgroundIsClickedProperty, value);
         }
-
-        /// <summary>Tells the popup its background (the area outside its content) was clicked:
-        /// it closes when OnBackgroundClicked answers true, which by default is
-        /// CloseWhenBackgroundIsClicked.</summary>
-        public void SendBackgroundClick()
-        {
-            if (OnBackgroundClicked())
-                _ = PopupNavigation.Instance.RemovePageAsync(this);
-        }
-
-        /// <summary>True to close the popup on a background click.</summary>
-        protected virtual bool OnBackgroundClicked() => CloseWhenBackgroundIsClicked;
 
         /// <summary>A popup does not handle the back button by default: answers false, and the
         /// caller (Popup.SendBackPressed, or whoever sent it) closes the popup.</summary>

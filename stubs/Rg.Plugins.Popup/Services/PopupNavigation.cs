@@ -17,9 +17,6 @@ namespace Rg.Plugins.Popup.Services
 
         Task PushAsync(PopupPage page, bool animate = true);
 
-        /// <summary>Closes the top popup; throws when none is open.</summary>
-        Task PopAsync(bool animate = true);
-
         /// <summary>Closes every open popup (none open: nothing to do).</summary>
         Task PopAllAsync(bool animate = true);
 
@@ -32,8 +29,6 @@ namespace Rg.Plugins.Popup.Services
         static IPopupNavigation instance;
 
         public static IPopupNavigation Instance => instance ??= new PopupNavigationImpl();
-
-        public static void SetInstance(IPopupNavigation navigation) => instance = navigation;
     }
 
     public class PopupNavigationImpl : IPopupNavigation
@@ -54,14 +49,6 @@ namespace Rg.Plugins.Popup.Services
                 throw new ArgumentNullException(nameof(page));
             return OnMainThread(() => Navigation.PushModalAsync(page, animate));
         }
-
-        public Task PopAsync(bool animate = true) => OnMainThread(async () =>
-        {
-            var navigation = Navigation;
-            if (!(TopModal(navigation) is PopupPage))
-                throw new InvalidOperationException("No Page in PopupStack");
-            await navigation.PopModalAsync(animate);
-        });
 
         public Task PopAllAsync(bool animate = true) => OnMainThread(async () =>
         {

@@ -13,7 +13,6 @@ using Dalvodex.App.ViewModels.Base;
 using Dalvodex.App.Views;
 using Dalvodex.Api.Entity.Common.Models.Entities.Security.Access;
 using Dalvodex.Api.Entity.Common.Models.Entities.Tasks;
-using Xamarin.CommunityToolkit.Effects;
 using Xamarin.Forms;
 using Dalvodex.Entity.Common.Models.Entities.Tasks;
 

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Dalvodex.Api.Entity.Common.Models.Entities.Functions.DTO;
 using Dalvodex.Api.Entity.Common.Models.Entities.Queries;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 
 namespace Dalvodex.App.ViewModels.Functions.Certifications;

@@ -11,8 +11,6 @@ using System.Windows.Input;
 using Dalvodex.Api.Entity.Common.Models.Entities.Queries.DTO;
 using Dalvodex.Api.Entity.Common.Models.Entities.Functions.DTO;
 using Xamarin.Forms.Internals;
-using Xamarin.CommunityToolkit.ObjectModel;
-using Xamarin.CommunityToolkit.Helpers;
 using Acr.UserDialogs;
 using Dalvodex.App.Views.Functions.Certifications;
 using Dalvodex.Api.Entity.Common.Models.Entities.Security.Access;
