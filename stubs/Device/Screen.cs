@@ -149,7 +149,7 @@ namespace StandIn.Device
                 case Label label:
                     var text = LabelText(label);
                     if (text.Length > 0)
-                        Add(new Node { Kind = "label", Element = label, Text = text }, row);
+                        Add(new Node { Kind = "label", Element = label, Text = text + (label.IsEnabled ? "" : " (disabled)"), Keys = { text } }, row);
                     break;
                 case Button button:
                     Add(new Node { Kind = "button", Element = button, Text = button.Text + (button.IsEnabled ? "" : " (disabled)"), Keys = { button.Text ?? "" } }, row);

@@ -34,8 +34,7 @@ public class TasksTests
         using var app = AppSession.SignedIn();
         var screen = app.Run("tap Tareas\ntap Recibo OC-5001");
         Assert.Contains("(over Tareas)", screen);
-        Assert.Contains("1) Iniciar", screen);
-        Assert.Contains("5) Finalizar", screen);
+        Assert.Contains("1) Iniciar\n  2) Pausar (disabled)\n  3) Reanudar (disabled)\n  4) Cancelar (disabled)\n  5) Finalizar (disabled)", screen);
 
         screen = app.Run("tap Iniciar");
         Assert.StartsWith("== Inbound Task ==", screen);
