@@ -2,10 +2,9 @@
 // registry here). Dialogs go through Xamarin.Forms' own page alerts (DisplayAlert,
 // DisplayActionSheet) on Application.Current.MainPage, so whatever shows and answers Forms
 // alerts (the console device) shows and answers these too. The busy indicator and toasts have
-// no Forms counterpart: they are kept as static state with change events for the device to show.
+// no Forms counterpart: they are kept as static state and an event for the device to show.
 // Nothing here writes to the console.
 using System;
-using System.Collections.Generic;
 
 namespace Acr.UserDialogs
 {
@@ -15,7 +14,6 @@ namespace Acr.UserDialogs
         static IUserDialogs instance;
         static string loadingText;
         static bool isLoading;
-        static string lastToast;
 
         /// <summary>The dialogs every caller shares. Available before Init.</summary>
         public static IUserDialogs Instance
@@ -25,27 +23,12 @@ namespace Acr.UserDialogs
                 lock (gate)
                     return instance ??= new UserDialogsImpl();
             }
-            set
-            {
-                lock (gate)
-                    instance = value;
-            }
         }
 
-        /// <summary>What the Android head handed to Init (its Activity or Application), if any.</summary>
-        public static object Context { get; private set; }
-
-        /// <summary>Called from the Android head's OnCreate with the Activity (or Application).
-        /// Nothing Android-specific is needed here: it only records the argument.</summary>
+        /// <summary>Called from the Android head's OnCreate with the Activity. Nothing
+        /// Android-specific is needed here.</summary>
         public static void Init(object activityOrApplication)
         {
-            Context = activityOrApplication;
-        }
-
-        /// <summary>Init with a factory of the current top Activity.</summary>
-        public static void Init(Func<object> topActivityFactory)
-        {
-            Context = topActivityFactory;
         }
 
         /// <summary>True while ShowLoading is in effect (until HideLoading).</summary>
@@ -61,49 +44,18 @@ namespace Acr.UserDialogs
             get { lock (gate) return loadingText; }
         }
 
-        /// <summary>Raised after ShowLoading or HideLoading changed IsLoading or LoadingText.</summary>
-        public static event EventHandler LoadingChanged;
-
-        /// <summary>The text of the most recent toast (null before the first).</summary>
-        public static string LastToast
-        {
-            get { lock (gate) return lastToast; }
-        }
-
-        /// <summary>Every toast shown since start, oldest first.</summary>
-        public static IReadOnlyList<string> Toasts
-        {
-            get { lock (gate) return toasts.ToArray(); }
-        }
-
-        static readonly List<string> toasts = new List<string>();
-
         /// <summary>Raised with the text of each toast as it is shown.</summary>
         public static event EventHandler<string> ToastShown;
 
         internal static void SetLoading(bool show, string text)
         {
-            bool changed;
             lock (gate)
             {
-                var newText = show ? (text ?? string.Empty) : null;
-                changed = isLoading != show || loadingText != newText;
                 isLoading = show;
-                loadingText = newText;
+                loadingText = show ? (text ?? string.Empty) : null;
             }
-            if (changed)
-                LoadingChanged?.Invoke(null, EventArgs.Empty);
         }
 
-        internal static void AddToast(string text)
-        {
-            text ??= string.Empty;
-            lock (gate)
-            {
-                lastToast = text;
-                toasts.Add(text);
-            }
-            ToastShown?.Invoke(null, text);
-        }
+        internal static void AddToast(string text) => ToastShown?.Invoke(null, text ?? string.Empty);
     }
 }

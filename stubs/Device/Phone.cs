@@ -195,9 +195,11 @@ namespace StandIn.Device
         void Tap(string name)
         {
             var nodes = Read().Nodes.Where(n => n.Kind is "button" or "label" or "toolbar" or "menu" or "tab").ToList();
-            // "#N" is the Nth button on the screen (for buttons without a text of their own).
-            var node = name.StartsWith('#') && int.TryParse(name[1..], out var nth)
-                ? nodes.Where(n => n.Kind == "button").ElementAtOrDefault(nth - 1) ?? throw new PhoneException($"there is no button {name}")
+            // "#N" is the Nth button on the screen, "toolbar#N" the Nth toolbar item (for those without a text of their own).
+            var kind = name.StartsWith("toolbar#") ? "toolbar" : "button";
+            var number = kind == "toolbar" ? name[7..] : name;
+            var node = number.StartsWith('#') && int.TryParse(number[1..], out var nth)
+                ? nodes.Where(n => n.Kind == kind).ElementAtOrDefault(nth - 1) ?? throw new PhoneException($"there is no {kind} {name}")
                 : nodes.FirstOrDefault(n => n.Keys.Any(k => k?.Trim() == name.Trim())) ?? Find(nodes, name, "button, label or item");
             switch (node.Element)
             {

@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.Essentials' Android Platform hooks (the served package throws off a
-// phone): MainActivity calls Init from OnCreate and forwards OnRequestPermissionsResult. No
-// Android types exist here, so the arguments are plain objects; nothing needs doing with them.
+// phone): MainActivity calls Init from OnCreate; there are no Android types here and nothing
+// to set up.
 namespace Xamarin.Essentials
 {
     public static class Platform

@@ -29,14 +29,6 @@ namespace Xamarin.Essentials
             return Task.CompletedTask;
         }
 
-        /// <summary>True when the key held a value.</summary>
-        public static bool Remove(string key)
-        {
-            if (string.IsNullOrWhiteSpace(key))
-                throw new ArgumentNullException(nameof(key));
-            return values.TryRemove(key, out _);
-        }
-
         public static void RemoveAll() => values.Clear();
     }
 }

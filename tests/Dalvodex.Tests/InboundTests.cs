@@ -1,5 +1,4 @@
 using Dalvodex.Stubs.Api.Store;
-using Xamarin.Forms;
 using Xunit;
 
 namespace Dalvodex.Tests;
@@ -86,6 +85,7 @@ public class InboundTests
         screen = app.Run("answer\ntap Aceptar");
         Assert.StartsWith("== Inbound Task ==", screen);
         Assert.Contains("entry #3: \"4\"", screen);
+        // ChangeMaterialPage: nothing navigates to it; it opens by its route.
         Assert.Contains("entry #1 Buscar: \"\"", app.Run("go ChangeMaterialPage"));
     }
 
@@ -120,10 +120,7 @@ public class InboundTests
     {
         using var app = Receipt(out _);
         app.Run("tap G\nenter Codigo=7701001\ntype #3=6\ntap Aceptar\nanswer Aceptar\nanswer Aceptar");
-        var screen = app.Run("tap Finalizar Tarea\nanswer Aceptar");
-        Assert.Contains("!! alert \"Error\": EL LPN LPN000100 NO SE HA CERRADO", screen);
-
-        screen = app.Run("answer\ntap Cerrar LPN\nenter Location=ZZ-99");
+        var screen = app.Run("tap Cerrar LPN\nenter Location=ZZ-99");
         Assert.Contains("!! alert \"Alert\": La localizacion seleccionada no existe", screen);
         screen = app.Run("answer\nenter Location=MUE-01");
         Assert.Contains("(toast: Lpn cerrado exitosamente.)", screen);

@@ -1,5 +1,4 @@
 using Dalvodex.Stubs.Api.Store;
-using Xamarin.Forms;
 using Xunit;
 
 namespace Dalvodex.Tests;
@@ -16,21 +15,6 @@ public class InventoryTests
         app.Run("tap Tareas\nchoose Conteo inventario\nchoose Iniciar");
         return app;
     }
-
-    /// <summary>Taps the nth visible button that matches (the screen's arrows share one glyph).</summary>
-    static string TapButton(AppSession app, Func<Button, bool> which, int nth = 0)
-    {
-        app.Phone.OnMainThread(() =>
-        {
-            ((IButtonController)Buttons(Shell.Current.CurrentPage).Where(which).ElementAt(nth)).SendClicked();
-            return 0;
-        });
-        return app.Run("show");
-    }
-
-    static IEnumerable<Button> Buttons(Element e) =>
-        e is VisualElement { IsVisible: false } ? Enumerable.Empty<Button>()
-        : (e is Button b ? new[] { b } : Enumerable.Empty<Button>()).Concat(((IElementController)e).LogicalChildren.SelectMany(Buttons));
 
     static void AddCount(AppSession app, long locationId, long itemId, decimal qty) => app.Read(s =>
     {
@@ -57,7 +41,8 @@ public class InventoryTests
     public void ArrowsMoveBetweenLinesAndLocationsAndTheViewShowsCards()
     {
         using var app = Count();
-        var screen = TapButton(app, b => b.Text == Next, 1);
+        // The line arrows share the location arrows' glyphs: the fifth button is the next line.
+        var screen = app.Run("tap #5");
         Assert.Contains("Arroz 1 kg\nCantidad Registrada\n1 - BULTO\n", screen);
         Assert.Contains("L-2611", screen);
         Assert.Contains("2 de 2\n", screen);
@@ -153,10 +138,8 @@ public class InventoryTests
         Assert.Contains("Es necesario ingresar el Lpn", app.Run("tap Menu\nanswer Adicionar\ntap Aceptar"));
         var screen = app.Run("answer\ntype Lpn=LPN000001\nenter Codigo=NOEXISTE");
         Assert.Contains("!! alert \"Alerta\": El código ingresado no existe", screen);
-        if (app.Run("answer").Contains("!! alert"))
-            app.Run("answer");
 
-        app.Run("enter Codigo=ARR-1K");
+        app.Run("answer\nenter Codigo=ARR-1K");
         Assert.Contains("Es necesario seleccionar el estado de calidad", app.Run("tap Aceptar"));
         Assert.Contains("Es necesario ingresar la cantidad", app.Run("answer\npick Estado=Disponible\ntap Aceptar"));
         Assert.Contains("Es necesario ingresar el lote", app.Run("answer\ntype Cantidad=2\ntap Aceptar"));
@@ -234,8 +217,7 @@ public class InventoryTests
         Assert.Contains("Inventario [1006]\nLocation: B-01-01\nLpn: LPN000005\nSku: 7701001\nDescripcion: Café molido 500 g\n", screen);
         Assert.Contains("!! alert \"Error\": Es necesario ingresar la cantidad", app.Run("tap Aceptar"));
 
-        app.Run("answer");
-        screen = TapButton(app, b => b.Command != null && string.IsNullOrEmpty(b.Text));
+        screen = app.Run("answer\ntap #1");
         Assert.Contains("entry #2 CAJA: \"\"\nUND\n", screen);
         screen = app.Run("type 2=3\nenter Cantidad=4");
         Assert.Contains("Confirmar \n4 CAJA\n3", screen);

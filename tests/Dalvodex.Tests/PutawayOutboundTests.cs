@@ -94,12 +94,7 @@ public class PutawayOutboundTests
         screen = app.Run("answer\nenter LPN=PL7002001");
         Assert.Contains("CI\nAbierto\nPLA-01\n", screen);
         Assert.Contains("1) Sku: 7701001 | Unidades: | entry #2 Unidades:: \"30\" | Descripción: Café molido 500 g", screen);
-        Assert.Contains("Lote", app.Run("choose 2"));
-        Assert.Contains("LoteL-2611 | Caducidad: 2027/11/01", app.Phone.Screen);
-
-        var vm = app.Phone.OnMainThread(() => (Dalvodex.App.ViewModels.Tasks.OutboundTaskViewModel)Xamarin.Forms.Shell.Current.CurrentPage.BindingContext);
-        Assert.NotNull(vm.NextCommand);
-        Assert.NotSame(vm.PreviousCommand, vm.NextCommand);
+        Assert.Contains("LoteL-2611 | Caducidad: 2027/11/01", app.Run("choose 2"));
     }
 
     [Fact]

@@ -1,4 +1,3 @@
-using Xamarin.Forms;
 using Xunit;
 
 namespace Dalvodex.Tests;
@@ -7,17 +6,8 @@ namespace Dalvodex.Tests;
 public class QueriesTests
 {
     const string Search = "tap Consultas\ntap Serial / Referencia\n";
-
-    /// <summary>The search's menu: an icon-only toolbar item, which the device can't name.</summary>
-    static string Menu(AppSession app)
-    {
-        app.Phone.OnMainThread(() =>
-        {
-            ((IMenuItemController)Shell.Current.CurrentPage.ToolbarItems[0]).Activate();
-            return 0;
-        });
-        return app.Run("show");
-    }
+    /// <summary>The search's menu: its first toolbar item, only an icon.</summary>
+    const string Menu = "tap toolbar#1";
 
     [Fact]
     public void ALocationShowsItsStockInCards()
@@ -90,7 +80,7 @@ public class QueriesTests
         app.Run(Search + "enter Criterio=7701003\ntap icon:f111");
         var screen = app.Run("tap #3\ntap #2\ntap icon:f058");
         Assert.Contains("1) Lpn: LPN000002 | Sku: 7701003 | Ubicación: A-01-02 | icon:f111", screen);
-        Assert.Contains("(toast: No hay ningún ítem seleccionado)", Menu(app));
+        Assert.Contains("(toast: No hay ningún ítem seleccionado)", app.Run(Menu));
     }
 
     [Fact]
@@ -98,12 +88,11 @@ public class QueriesTests
     {
         using var app = AppSession.SignedIn();
         app.Run(Search + "enter Criterio=7701003");
-        Assert.Contains("(toast: No hay ningún ítem seleccionado)", Menu(app));
+        Assert.Contains("(toast: No hay ningún ítem seleccionado)", app.Run(Menu));
 
         var screen = app.Run("tap icon:f111\ntap icon:f111");
         Assert.Contains("2) Lpn: LPN000002 | Sku: 7701003 | Ubicación: A-01-02 | icon:f058", screen);
-        Menu(app);
-        screen = app.Run("answer Reubicar");
+        screen = app.Run(Menu + "\nanswer Reubicar");
         Assert.Contains("== Reubicar ==", screen);
         Assert.Contains("1) - LPN000002\n  2) - LPN000002\n", screen);
         Assert.Contains("!! alert \"Error\": Es necesario ingresar la ubicacion Destino", app.Run("tap Aceptar"));
@@ -123,8 +112,7 @@ public class QueriesTests
     {
         using var app = AppSession.SignedIn();
         app.Run(Search + "enter Criterio=SN-1001\ntap icon:f111");
-        Menu(app);
-        var screen = app.Run("answer Trasladar\ntap Aceptar");
+        var screen = app.Run(Menu + "\nanswer Trasladar\ntap Aceptar");
         Assert.Contains("1) Lpn: LPN001101 | Sku: 7701003 | Ubicación: C-02-01", screen);
         Assert.Contains("!! alert \"Error\": Introduce un destino", screen);
 

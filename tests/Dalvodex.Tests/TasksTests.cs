@@ -1,4 +1,3 @@
-using Xamarin.Forms;
 using Xunit;
 
 namespace Dalvodex.Tests;

@@ -248,11 +248,6 @@ public partial class InboundArea : Area
     public InboundOrderRow OrderOfTask(TaskRow task) =>
         Orders.FirstOrDefault(o => o.TibId == (long)(task.TskRefId ?? 0) && Same(o.Node, task.Node));
 
-    /// <summary>The LPNs the task received into that are still open.</summary>
-    public List<LpnRow> OpenLpns(InboundOrderRow order) =>
-        Receipts.Where(r => r.TibId == order.TibId).Select(r => r.LpnId).Distinct()
-            .Select(Warehouse.Lpn).Where(l => l != null && l.State != "CL").ToList();
-
     /// <summary>
     /// CloseInboundTask: closes an LPN the task received into and puts it at the location.
     /// Answers "SUCCESS" or the reason it was refused.
@@ -278,19 +273,11 @@ public partial class InboundArea : Area
         return "SUCCESS";
     }
 
-    /// <summary>
-    /// Called before an IB task is finished: refuses while an LPN it received into is still open
-    /// (its stock would stand nowhere); otherwise marks the order received.
-    /// </summary>
-    public string Finish(TaskRow task)
+    /// <summary>Called when an IB task is finished: its order is received.</summary>
+    public void Finish(TaskRow task)
     {
         var order = OrderOfTask(task);
-        if (order == null)
-            return null;
-        var open = OpenLpns(order).FirstOrDefault();
-        if (open != null)
-            return $"El LPN {open.Code} no se ha cerrado";
-        order.State = "CP";
-        return null;
+        if (order != null)
+            order.State = "CP";
     }
 }

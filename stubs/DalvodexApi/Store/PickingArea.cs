@@ -274,10 +274,13 @@ public class PickingArea : Area
         return W.Item(itemId) ?? throw new Refusal(404, $"El item {itemId} no existe");
     }
 
-    /// <summary>GetItemUom: the item's units; the first (its base unit) is the default.</summary>
+    /// <summary>GetItemUom: the item's units; the first (its base unit) is the default. An unknown item has none.</summary>
     public List<TmtItemUom> Uoms(TmtItemUomDto q)
     {
-        var item = ItemOf(q.NodeName, q.ItemId);
+        CheckNode(q.NodeName);
+        var item = W.Item(q.ItemId);
+        if (item == null)
+            return new List<TmtItemUom>();
         return item.Uoms.Select((u, n) => new TmtItemUom
         {
             ItuId = item.ItemId * 100 + u.UomId, ItuItemId = item.ItemId, ItuUomId = u.UomId, ItuEachValue = u.Factor,

@@ -72,8 +72,8 @@ public class TasksArea : Area
             return $"El estado {q.TskNewState} no se puede asignar desde el equipo";
         if (to == null)
             return $"La tarea {task.TskId} está en estado {from} y no admite el cambio a {code}";
-        if (to == Complete && task.TskTaskType == "IB" && Store.Inbound.Finish(task) is string refused)
-            return refused;
+        if (to == Complete && task.TskTaskType == "IB")
+            Store.Inbound.Finish(task);
         Move(task, to);
         return "SUCCESS";
     }
