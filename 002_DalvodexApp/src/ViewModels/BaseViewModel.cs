@@ -102,6 +102,15 @@ namespace Dalvodex.App.ViewModels
         }
 
         /// <summary>
+        /// The server's reason for refusing a call (error.error_msg), or the fallback when it gives none.
+        /// </summary>
+        public async Task<string> ErrorMessage(HttpResponseMessage response, string fallback)
+        {
+            var refused = JsonConvert.DeserializeObject<ServiceResponse<object>>(await response.Content.ReadAsStringAsync());
+            return refused?.error?.error_msg ?? fallback;
+        }
+
+        /// <summary>
         /// Shows why a call failed.
         /// </summary>
         public void NoSuccessApi(string message)

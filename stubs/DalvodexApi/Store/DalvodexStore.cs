@@ -73,4 +73,11 @@ public abstract class Area
     [JsonIgnore] public DalvodexStore Store { get; internal set; }
 
     protected static bool Same(string a, string b) => string.Equals(a?.Trim(), b?.Trim(), StringComparison.OrdinalIgnoreCase);
+
+    /// <summary>Refuses a node the store doesn't have.</summary>
+    protected void CheckNode(string node)
+    {
+        if (Store.Security.FindNode(node) == null)
+            throw new Refusal(400, $"El nodo {node} no existe");
+    }
 }

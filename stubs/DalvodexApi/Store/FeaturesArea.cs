@@ -34,8 +34,7 @@ public class FeaturesArea : Area
     /// <summary>GetAllSettingsByClient: the features of the node's depot and owner.</summary>
     public List<VmtmFeatureOwnerDepot> ForClient(TmtSettingsDto q)
     {
-        if (Store.Security.FindNode(q.NodeName) == null)
-            throw new Refusal(400, $"El nodo {q.NodeName} no existe");
+        CheckNode(q.NodeName);
         var site = Store.Security.FindSite(q.NodeName, q.DepotId, q.OwnerId)
             ?? throw new Refusal(400, $"El propietario {q.OwnerId} no existe en el almacén {q.DepotId}");
         return Values.Where(v => v.Odp_Id == site.OdpId).OrderBy(v => v.Fod_Id).Select(Row).ToList();

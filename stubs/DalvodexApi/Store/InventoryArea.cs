@@ -72,12 +72,6 @@ public class InventoryArea : Area
 
     WarehouseArea W => Store.Warehouse;
 
-    void CheckNode(string node)
-    {
-        if (Store.Security.FindNode(node) == null)
-            throw new Refusal(400, $"El nodo {node} no existe");
-    }
-
     InvTaskRow InvTask(long invtId, string node)
     {
         CheckNode(node);

@@ -39,8 +39,7 @@ public partial class WarehouseArea
     /// <summary>GetItemVo5: the owner's items whose SKU or second SKU is the code read.</summary>
     public List<VmtItemVo5> ItemsVo5(VmtItemVo5Dto q)
     {
-        if (Store.Security.FindNode(q.NodeName) == null)
-            throw new Refusal(400, $"El nodo {q.NodeName} no existe");
+        CheckNode(q.NodeName);
         var qa = QaStatesOf(q.OwnerId).FirstOrDefault();
         return Items.Where(i => i.OwnerId == q.OwnerId && (Same(i.Sku, q.Criteria) || Same(i.Sku2, q.Criteria))).Select(i =>
         {
@@ -62,8 +61,7 @@ public partial class WarehouseArea
     /// </summary>
     public List<string> ProviderPage(VmtProvidersVo1Dto q)
     {
-        if (Store.Security.FindNode(q.NodeName) == null)
-            throw new Refusal(400, $"El nodo {q.NodeName} no existe");
+        CheckNode(q.NodeName);
         var text = q.Criteria?.Trim() ?? "";
         var found = Providers.Where(p => Same(p.Node, q.NodeName) && p.OwnerId == q.OwnerId
                 && (text == "" || new[] { p.Name, p.Code, p.Nit }.Any(f => f != null && f.Contains(text, StringComparison.OrdinalIgnoreCase))))
@@ -89,8 +87,7 @@ public partial class InboundArea
     /// <summary>GetVibInboundOrdersVo1Criteria2: the active inbound types of the owner at the depot.</summary>
     public List<TmtInboundType> TypesOf(VinInboundOrderDto q)
     {
-        if (Store.Security.FindNode(q.NodeName) == null)
-            throw new Refusal(400, $"El nodo {q.NodeName} no existe");
+        CheckNode(q.NodeName);
         return InboundTypes.Where(t => t.IbtOwnerId == q.OwnerId && t.IbtDepotId == q.DepotId && t.IbtState != "IN").OrderBy(t => t.IbtId).ToList();
     }
 
@@ -115,8 +112,7 @@ public partial class InboundArea
     /// </summary>
     public List<VinInboundOrder> Search(VinInboundOrderDto q)
     {
-        if (Store.Security.FindNode(q.NodeName) == null)
-            throw new Refusal(400, $"El nodo {q.NodeName} no existe");
+        CheckNode(q.NodeName);
         var text = q.Criteria?.Trim() ?? "";
         return Orders.Where(o => Same(o.Node, q.NodeName) && o.OwnerId == q.OwnerId && o.DepotId == q.DepotId)
             .Select(ToVo)
@@ -138,8 +134,7 @@ public partial class InboundArea
     /// </summary>
     public string Save(CreateInboundOrderDto q)
     {
-        if (Store.Security.FindNode(q.NodeName) == null)
-            throw new Refusal(400, $"El nodo {q.NodeName} no existe");
+        CheckNode(q.NodeName);
         if (string.IsNullOrWhiteSpace(q.Order))
             throw new Refusal(400, "Falta el documento del pedido");
         var provider = Store.Warehouse.Providers.FirstOrDefault(p => p.ProviderId == q.ProviderId && Same(p.Node, q.NodeName) && p.OwnerId == q.OwnerId)

@@ -39,12 +39,6 @@ public class PickingArea : Area
     static string Num(decimal? d) => d?.ToString("0.####", CultureInfo.InvariantCulture) ?? "";
     static string StateName(string state) => state == Open ? "Abierto" : state == Closed ? "Cerrado" : state;
 
-    void CheckNode(string node)
-    {
-        if (Store.Security.FindNode(node) == null)
-            throw new Refusal(400, $"El nodo {node} no existe");
-    }
-
     /// <summary>The picking order of that id whose PK task is at the node.</summary>
     public PickingTaskRow Find(string node, long id)
     {

@@ -60,12 +60,6 @@ public class QueriesArea : Area
 
     static string Num(decimal d) => d.ToString("0.####", CultureInfo.InvariantCulture);
 
-    void CheckNode(string node)
-    {
-        if (Store.Security.FindNode(node) == null)
-            throw new Refusal(400, $"El nodo {node} no existe");
-    }
-
     /// <summary>What every row shows of an LPN line: its item, boxes, QA state and expiry.</summary>
     (ItemRow item, decimal boxes, string state, decimal days, string expiry) Describe(LpnItemRow line)
     {

@@ -38,8 +38,7 @@ public class TasksArea : Area
     /// <summary>GetUserTasks: the user's open tasks (not CP or CA) at the node's depot and owner, optionally of one type.</summary>
     public List<VmtTasksVo1> ForUser(VmtTasksVo1Query q)
     {
-        if (Store.Security.FindNode(q.Node) == null)
-            throw new Refusal(400, $"El nodo {q.Node} no existe");
+        CheckNode(q.Node);
         return Rows.Where(t => Same(t.Node, q.Node) && Same(t.TskUsername, q.TskUsername)
                 && t.TskDepotId == q.TskDepotId && t.TskOwnerId == q.TskOwnerId
                 && t.TskState != Complete && t.TskState != Cancelled

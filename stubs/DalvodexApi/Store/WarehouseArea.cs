@@ -171,8 +171,7 @@ public partial class WarehouseArea : Area
     /// <summary>GetLpnNextCode: a new LPN code, never given before.</summary>
     public string NextLpnCode(string node)
     {
-        if (Store.Security.FindNode(node) == null)
-            throw new Refusal(400, $"El nodo {node} no existe");
+        CheckNode(node);
         string code;
         do code = $"{LpnPrefix}{NextLpnNumber++:D6}";
         while (Lpns.Any(l => Same(l.Code, code)));

@@ -1,6 +1,4 @@
 using Dalvodex.Api.Entity.Common.Models.Entities.Security.Access;
-using Dalvodex.Entity.Common.Models.Responses;
-using Newtonsoft.Json;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;
@@ -52,8 +50,7 @@ namespace Dalvodex.App.ViewModels.ConfigAdmin
                 });
                 if (!response.IsSuccessStatusCode)
                 {
-                    var refused = JsonConvert.DeserializeObject<ServiceResponse<string>>(await response.Content.ReadAsStringAsync());
-                    NoSuccessApi(refused?.error?.error_msg ?? "No se pudo iniciar sesión");
+                    NoSuccessApi(await ErrorMessage(response, "No se pudo iniciar sesión"));
                     return;
                 }
                 Password = string.Empty;

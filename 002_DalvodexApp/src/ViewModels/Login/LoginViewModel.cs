@@ -1,6 +1,4 @@
 using Dalvodex.Api.Entity.Common.Models.Entities.Security.Access;
-using Dalvodex.Entity.Common.Models.Responses;
-using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,8 +71,7 @@ namespace Dalvodex.App.ViewModels.Login
                 PageDialog.HideLoading();
                 if (!response.IsSuccessStatusCode)
                 {
-                    var refused = JsonConvert.DeserializeObject<ServiceResponse<LoginModel>>(await response.Content.ReadAsStringAsync());
-                    NoSuccessApi(refused?.error?.error_msg ?? "No se pudo iniciar sesión");
+                    NoSuccessApi(await ErrorMessage(response, "No se pudo iniciar sesión"));
                     return;
                 }
 
