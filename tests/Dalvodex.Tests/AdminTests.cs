@@ -17,6 +17,16 @@ public class AdminTests
     }
 
     [Fact]
+    public void AnExpiredTokenIsRenewedAndTheAdministratorSignInRetried()
+    {
+        using var app = AppSession.SignedIn();
+        app.Store.AdvanceClock(TimeSpan.FromMinutes(31));
+        var screen = app.Run("tap Configuración Administrativa\ntype Usuario=admin\ntype Contraseña=admin\ntap Login");
+        Assert.Contains("== Configuración ==", screen);
+        Assert.DoesNotContain("!! alert", screen);
+    }
+
+    [Fact]
     public void ARefusedOrEmptyAdministratorSignInStaysOnThePage()
     {
         using var app = AppSession.SignedIn();

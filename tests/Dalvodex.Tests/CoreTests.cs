@@ -88,6 +88,22 @@ public class CoreTests
     }
 
     [Fact]
+    public void TwoCallsRefusedAtOnceRenewTheTokenOnceAndBothRetry()
+    {
+        using var app = AppSession.SignedIn();
+        app.Run("tap Tareas");
+        var first = GlobalSetting.GetInstance().Login.accessToken.token;
+        app.Store.AdvanceClock(TimeSpan.FromMinutes(31));
+
+        // The tap reloads the list and opens the popup: both requests carry the expired token.
+        var screen = app.Run("tap Recibo OC-5001");
+        Assert.Contains("(over Tareas)", screen);
+        Assert.Contains("1) Iniciar", screen);
+        Assert.Equal(2, app.Read(s => s.Security.Tokens.Count));
+        Assert.NotEqual(first, GlobalSetting.GetInstance().Login.accessToken.token);
+    }
+
+    [Fact]
     public void ARefusedRenewalEndsTheSession()
     {
         using var app = AppSession.SignedIn();

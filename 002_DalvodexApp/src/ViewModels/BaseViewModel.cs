@@ -118,33 +118,49 @@ namespace Dalvodex.App.ViewModels
             PageDialog.Alert(message, "Error", "Aceptar");
         }
 
+        static readonly SemaphoreSlim renewing = new SemaphoreSlim(1, 1);
+
         /// <summary>
         /// Where a call was refused for an expired token, renews it with the refresh token and
-        /// answers true, so the caller retries. A refused renewal ends the session.
+        /// answers true, so the caller retries. One renewal runs at a time: a call refused with
+        /// an access token that has since been renewed retries without renewing again. A refused
+        /// renewal ends the session.
         /// </summary>
         public async Task<bool> IsRefreshToken(HttpResponseMessage response)
         {
             if (response.StatusCode != HttpStatusCode.Unauthorized)
                 return false;
 
-            var login = GlobalSetting.GetInstance().Login;
-            var refresh = await ApiManager.RefreshToken(new RefreshTokenQuery()
+            await renewing.WaitAsync();
+            try
             {
-                accessToken = login.accessToken?.token,
-                refreshToken = login.refreshToken?.token,
-                node = login.selectedNode
-            });
-            if (!refresh.IsSuccessStatusCode)
-            {
-                MessagingCenter.Send<BaseViewModel>(this, "CloseSesion");
-                return false;
-            }
+                var login = GlobalSetting.GetInstance().Login;
+                var sent = response.RequestMessage?.Headers.Authorization?.Parameter;
+                if (sent != null && login.accessToken?.token != null && sent != login.accessToken.token)
+                    return true;
 
-            var renewed = (await ConvertListData<LoginModel>(refresh)).Find(l => l != null);
-            login.accessToken = renewed?.accessToken ?? login.accessToken;
-            login.refreshToken = renewed?.refreshToken ?? login.refreshToken;
-            await SecureStorage.SetAsync("login", JsonConvert.SerializeObject(login));
-            return true;
+                var refresh = await ApiManager.RefreshToken(new RefreshTokenQuery()
+                {
+                    accessToken = login.accessToken?.token,
+                    refreshToken = login.refreshToken?.token,
+                    node = login.selectedNode
+                });
+                if (!refresh.IsSuccessStatusCode)
+                {
+                    MessagingCenter.Send<BaseViewModel>(this, "CloseSesion");
+                    return false;
+                }
+
+                var renewed = (await ConvertListData<LoginModel>(refresh)).Find(l => l != null);
+                login.accessToken = renewed?.accessToken ?? login.accessToken;
+                login.refreshToken = renewed?.refreshToken ?? login.refreshToken;
+                await SecureStorage.SetAsync("login", JsonConvert.SerializeObject(login));
+                return true;
+            }
+            finally
+            {
+                renewing.Release();
+            }
         }
 
         /// <summary>

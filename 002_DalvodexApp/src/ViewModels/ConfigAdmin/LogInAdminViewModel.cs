@@ -50,7 +50,11 @@ namespace Dalvodex.App.ViewModels.ConfigAdmin
                 });
                 if (!response.IsSuccessStatusCode)
                 {
-                    NoSuccessApi(await ErrorMessage(response, "No se pudo iniciar sesión"));
+                    IsBusy = false;
+                    if (await IsRefreshToken(response))
+                        OnLoginClicked();
+                    else
+                        NoSuccessApi(await ErrorMessage(response, "No se pudo iniciar sesión"));
                     return;
                 }
                 Password = string.Empty;
