@@ -103,7 +103,9 @@ public class PutawayOutboundTests
         using var app = Outbound();
         app.Run("enter LPN=PL7002001\ntype #2=20\ntap Aceptar");
         Assert.Contains("Registro de salida realizado correctamente", app.Run("answer Aceptar"));
-        Assert.Contains("42.0 / 52.0\n80.77 %\n", app.Run("answer Aceptar"));
+        var saved = app.Run("answer Aceptar");
+        Assert.Contains("42.0 / 52.0\n80.77 %\n", saved);
+        Assert.Contains("[Aceptar (disabled)]", saved);
         Assert.Equal(10, app.Read(s => s.Warehouse.LpnItems.Single(l => l.LpiId == 811).Qty));
         Assert.Equal(0, app.Read(s => s.Warehouse.LpnItems.Single(l => l.LpiId == 812).Qty));
 
@@ -111,6 +113,16 @@ public class PutawayOutboundTests
         Assert.Contains("== Tareas ==", screen);
         Assert.DoesNotContain("Despacho pedido 7002", screen);
         Assert.Equal("CP", app.Read(s => s.Tasks.Find("CENTRAL", 1004).TskState));
+    }
+
+    [Fact]
+    public void AfterAPullToRefreshTheEmptyListLeavesAceptarDisabled()
+    {
+        using var app = Outbound();
+        Assert.Contains("[Aceptar]", app.Run("enter LPN=PL7002001"));
+        var screen = app.Run("refresh");
+        Assert.DoesNotContain("Sku: 7701001", screen);
+        Assert.Contains("[Aceptar (disabled)]", screen);
     }
 
     [Fact]

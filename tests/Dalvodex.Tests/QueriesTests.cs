@@ -127,4 +127,18 @@ public class QueriesTests
         Assert.Equal(0, app.Read(s => s.Warehouse.LpnItems.Single(i => i.LpiId == 1101).Qty));
         Assert.Equal(1, app.Read(s => s.Warehouse.Contents(2).Single(i => i.Serial == "SN-1001").Qty));
     }
+
+    [Fact]
+    public void AfterATransferTheRefreshedResultsHaveNoRowTicked()
+    {
+        using var app = AppSession.SignedIn();
+        app.Run(Search + "enter Criterio=7701003\ntap icon:f111\ntap icon:f111\ntap icon:f111");
+        var screen = app.Run(Menu + "\nanswer Trasladar\nenter Destino=LPN000005\ntap Aceptar\nanswer Aceptar");
+        Assert.Contains("Se ha realizado el traslado exitosamente", screen);
+
+        screen = app.Run("answer");
+        Assert.Contains("== Serial / Referencia ==", screen);
+        Assert.DoesNotContain("icon:f058", screen);
+        Assert.Contains("(toast: No hay ningún ítem seleccionado)", app.Run(Menu));
+    }
 }

@@ -74,6 +74,9 @@ namespace Dalvodex.App.ViewModels.Queries
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
+                    // Sent after the selected rows were moved: their row numbers now point at
+                    // other rows, so the selection starts over.
+                    QuerysSelected = new List<TinLpnVo6Model>();
                     RefreshSearch();
                 });
             }, null);

@@ -174,6 +174,8 @@ namespace Dalvodex.App.ViewModels.Tasks
             // rows are loaded.
             LblRangeLpn.Text = $"{0} - {0} de {0}";
             Outbounds = new ObservableCollection<MaterialModel>();
+            CountsOutbounds = 0;
+            EstimateRowCount = 0;
         }
 
         /// <summary>
@@ -463,9 +465,9 @@ namespace Dalvodex.App.ViewModels.Tasks
                 if (!await PageDialog.ConfirmAsync("¿Confirma la salida del Lpn?", "Confirmar", "Aceptar", "Cancelar")) { return; }
 
                 string newList = string.Empty;
-                // The loop reads EstimateRowCount rows from Outbounds, so the list must hold at
-                // least that many. Otherwise the indexer throws and the error alert is shown. A
-                // count of 0 sends an empty Data string.
+                // The loop reads EstimateRowCount rows from Outbounds, the count the list was
+                // loaded with; ClearForm resets both together. A count of 0 sends an empty Data
+                // string.
                 int lastIndex = Convert.ToInt32(EstimateRowCount - 1);
                 for (int i = 0; i <= lastIndex; i++)
                 {
