@@ -172,9 +172,8 @@ namespace Dalvodex.App.Services
         { 
             var serviceResponse = new ServiceResponse<T>();
             var login = GlobalSetting.GetInstance().Login;
-            // A new HttpClient is built for every call and kept in the field, replacing the
-            // previous one.
-            client = new HttpClient();
+            // A new HttpClient is built for every call and disposed when the call ends.
+            using var client = new HttpClient();
             client.DefaultRequestHeaders.Accept.Clear();
             client.Timeout = TimeSpan.FromMilliseconds(GlobalSetting.TimeOut);
             client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
@@ -269,7 +268,7 @@ namespace Dalvodex.App.Services
         {
             var serviceResponse = new ServiceResponse<T>();
             var login = GlobalSetting.GetInstance().Login;
-            client = new HttpClient();
+            using var client = new HttpClient();
             client.DefaultRequestHeaders.Accept.Clear();
             client.Timeout = TimeSpan.FromMilliseconds(GlobalSetting.TimeOut);
             client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
