@@ -89,6 +89,10 @@ public class CertificationsTests
 
         app.Run("enter Código=7701001");
         Assert.Equal(new[] { 6m, 0m, 0m }, Validated(app));
+
+        // The scan leaves 1 as the shared result: a second operand that starts with 1 stays the second.
+        screen = app.Run("tap icon:f1ec\ntap 5\ntap +\ntap 1\ntap 0\ntap =");
+        Assert.Contains("entry #3: \"15\"", screen);
     }
 
     [Fact]

@@ -173,9 +173,10 @@ namespace Dalvodex.App.ViewModels.Functions.Certifications
         {
             var number = selectNumber;
 
-            // When the display still shows the stored shared result, that value becomes the first
-            // operand, so a stored result can be carried into a new calculation.
-            if(GlobalSetting.GetInstance().ResultCalculate.ToString() == this.ResultText)
+            // When the display still shows the stored shared result outside second-operand entry,
+            // that value becomes the first operand, so a stored result can be carried into a new
+            // calculation.
+            if(currentState != 2 && GlobalSetting.GetInstance().ResultCalculate.ToString() == this.ResultText)
             {
                 this.firstNumber = GlobalSetting.GetInstance().ResultCalculate;
             }
