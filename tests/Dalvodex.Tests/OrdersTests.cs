@@ -66,6 +66,12 @@ public class OrdersTests
         Assert.Contains("!! alert \"Alerta\": Es necesario ingresar el lote", app.Run("tap Aceptar"));
         screen = app.Run("answer\n" + "pick Estado=Cuarentena\ntype Lote=L-9\ntype #4=01/05/2024\ntype #5=01/05/2025\ntype Cantidad=10\ntap Aceptar\nback");
         Assert.Contains("Total: 1\n  1) Sku: 7701002 | Descripcion: Arroz 1 kg | icon:f1f8", screen);
+
+        // With the server gone the lookup fails: the loading dialog closes and the user is told.
+        app.Server.StopAsync().GetAwaiter().GetResult();
+        screen = app.Run(Plus + "enter Codigo=ARR-1K");
+        Assert.DoesNotContain("(loading:", screen);
+        Assert.Contains("!! alert \"Error\": No se pudo obtener los datos", screen);
     }
 
     [Fact]

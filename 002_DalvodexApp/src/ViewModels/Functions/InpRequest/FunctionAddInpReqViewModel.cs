@@ -224,8 +224,7 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
         
         /// <summary>
         /// This is async void, so callers cannot await it or see its exceptions. Errors inside are
-        /// caught and dropped, which leaves the loading state set by the dialogs below as they were
-        /// at the moment of failure.
+        /// caught, the loading dialog is hidden and the user is alerted.
         /// </summary>
         public async void LoadTaskConfiguration()
         {
@@ -323,6 +322,8 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
             }
             catch (Exception e)
             {
+                PageDialog.HideLoading();
+                NoSuccessApi("No se pudo obtener los datos");
             }
         }
 
@@ -359,6 +360,8 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
             }
             catch (Exception e)
             {
+                PageDialog.HideLoading();
+                NoSuccessApi("No se pudo obtener los datos");
             }
             finally
             {
@@ -485,8 +488,8 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
                     
                     // Each of the three parts between slashes must be digits only before
                     // Convert.ToInt32 runs below. The parts are read by index, so the text must
-                    // hold at least two slashes. The catch at the end of the method absorbs the
-                    // exception when it holds fewer.
+                    // hold at least two slashes. The catch at the end of the method alerts the
+                    // user when it holds fewer.
                     if (!IsNumeric(TxtFechaFabricacion.Text.Split('/')[0]))
                     {
                         await PageDialog.AlertAsync("Es necesario ingresar una fecha de fabricación valida", "Alerta", "Aceptar");
@@ -599,7 +602,7 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
                 }
 
                 // Only presence is checked. A non-numeric or out-of-range quantity makes
-                // Convert.ToDecimal throw, and the catch ends the save without an alert.
+                // Convert.ToDecimal throw, and the catch ends the save with an alert.
                 if (string.IsNullOrWhiteSpace(this.txtCantidad.Text))
                 {
                     await PageDialog.AlertAsync("Es necesario ingresar la cantidad", "Alerta", "Aceptar");
@@ -639,6 +642,7 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
             catch (Exception exception)
             {
                 Console.WriteLine();
+                await PageDialog.AlertAsync(exception.Message, "Alerta", "Aceptar");
             }
         }
     }
