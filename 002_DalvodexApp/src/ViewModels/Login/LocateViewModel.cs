@@ -44,8 +44,11 @@ namespace Dalvodex.App.ViewModels.Login
 					_ownerDepot = value;
 					if (Planta != null)
 					{
+						Planta = null;
 						Depositos = new List<Depot>();
-						Deposito = new Depot();
+						Deposito = null;
+						Owners = new List<Owner>();
+						Owner = null;
 					}
 					ValidateSelects(1);
 					Plantas = value.plants;
