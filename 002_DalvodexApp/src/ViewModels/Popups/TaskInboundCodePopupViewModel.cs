@@ -22,7 +22,7 @@ namespace Dalvodex.App.ViewModels.Popups
         }
 
         /// <summary>
-        /// A null list makes the popup close itself straight away instead of showing an empty list.
+        /// A null list makes the popup show an empty list.
         /// </summary>
         public TaskInboundCodePopupViewModel(List<VibInboundOrderlinesVo1> listCodes)
         {
@@ -32,7 +32,7 @@ namespace Dalvodex.App.ViewModels.Popups
             }
             else
             {
-                ClosePopup();
+                InboundOrderlinesList = new ObservableCollection<VibInboundOrderlinesVo1>();
                 return;
             }
         }
