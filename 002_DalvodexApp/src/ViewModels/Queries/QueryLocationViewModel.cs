@@ -437,6 +437,8 @@ namespace Dalvodex.App.ViewModels.Queries
             }
             catch (Exception)
             {
+                PageDialog.HideLoading();
+                this.NoSuccessApi("No se pudo obtener los datos");
                 return;
             }
             finally
