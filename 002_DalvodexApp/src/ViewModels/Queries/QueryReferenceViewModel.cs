@@ -130,7 +130,7 @@ namespace Dalvodex.App.ViewModels.Queries
             });
             MessagingCenter.Unsubscribe<string, TinLpnVo6Model>("QuerySelectedItemReference", "QuerySelectedItemReference");
             // The item passed with the message is not used. The visible list is reset from
-            // ListQueryLocations, and nothing shown here ever fills that list.
+            // ListQueryLocations, which holds the results of the last successful search.
             MessagingCenter.Subscribe<string, TinLpnVo6Model>("QuerySelectedItemReference", "QuerySelectedItemReference", (sender, arg) =>
             {
                 Device.BeginInvokeOnMainThread(() =>
@@ -181,6 +181,7 @@ namespace Dalvodex.App.ViewModels.Queries
             var response =
                 await ConvertListData<TinLpnVo6Model>(result);
             QueryLocations = new ObservableCollection<TinLpnVo6Model>(response);
+            ListQueryLocations = new List<TinLpnVo6Model>(QueryLocations);
             // The typed code moves to LpnCodeAux and the entry field is cleared only when
             // something matched. With no match the code stays in the field so the user can correct
             // it, and LpnCodeAux keeps its earlier value.
