@@ -158,14 +158,14 @@ namespace Dalvodex.App.ViewModels.Queries
 
         /// <summary>
         /// The one-second delay gives Shell time to set QueryLocationsString from the query
-        /// parameter after the constructor has run. If it is still null after the delay,
-        /// deserialization throws inside an async void method.
+        /// parameter after the constructor has run. If it is still null after the delay, an
+        /// empty list is loaded.
         /// </summary>
         public async void Initialize()
         {
             await Task.Delay(1000);
             //Cargamos los item consultados
-            QueryLocations = new ObservableCollection<TinLpnVo6Model>(JsonConvert.DeserializeObject<List<TinLpnVo6Model>>(QueryLocationsString));
+            QueryLocations = new ObservableCollection<TinLpnVo6Model>(JsonConvert.DeserializeObject<List<TinLpnVo6Model>>(QueryLocationsString ?? "[]"));
 
         }
         
