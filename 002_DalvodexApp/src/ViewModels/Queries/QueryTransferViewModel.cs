@@ -25,7 +25,7 @@ namespace Dalvodex.App.ViewModels.Queries
         /// LpnCodeDestinoAux only follows non-empty values, so clearing the entry keeps the last
         /// scanned destination on screen.
         /// </summary>
-        public string LpnCodeDestino { get { return lpnCodeDestino; } set { lpnCodeDestino = value; if (!string.IsNullOrEmpty(lpnCodeDestino)) LpnCodeDestinoAux = lpnCodeDestino; OnPropertyChanged(); } }
+        public string LpnCodeDestino { get { return lpnCodeDestino; } set { if (lpnCodeDestino != value) UbicationDestino = null; lpnCodeDestino = value; if (!string.IsNullOrEmpty(lpnCodeDestino)) LpnCodeDestinoAux = lpnCodeDestino; OnPropertyChanged(); } }
 
         string lpnCodeDestinoAux;
         public string LpnCodeDestinoAux { get { return lpnCodeDestinoAux; } set { lpnCodeDestinoAux = value; OnPropertyChanged(); } }
@@ -168,7 +168,10 @@ namespace Dalvodex.App.ViewModels.Queries
                         await App.Current.MainPage.DisplayAlert($"Problema", "No se pudo realizar el traslado", "Aceptar");
                 }
             }
-            catch { }
+            catch
+            {
+                await App.Current.MainPage.DisplayAlert("Problema", "No se pudo confirmar el traslado, verifique su estado antes de reintentar", "Aceptar");
+            }
         }
 
         public void ChangeKeyboardVisible()
