@@ -120,7 +120,7 @@ namespace Dalvodex.App.ViewModels.Tasks
         /// <param name="qty">The qty.</param>
         /// <param name="typePackages">The type packages.</param>
         /// <param name="DefaultDescriptionUom">The default description UOM.</param>
-        private string GetComplexFormatQty(decimal qty, List<TmtItemUom> typePackages, string DefaultDescriptionUom)
+        private string GetComplexFormatQty(decimal qty, List<TmtItemUom> typePackages, ref string DefaultDescriptionUom)
         {
             List<string> Linea = new List<string>();
             int Reciduo = 0;
@@ -267,7 +267,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                 // line's primary UOM.
                 decimal CurrentQtyPending = decQtyOrder - decCurrentQtyPicked;
                 LblQtyPickedValue.Text = TplQtySelectedValue.ToString() + " " + _PickingLine.UomPrDescription;
-                LblQtyPendigValue.Text = GetComplexFormatQty(CurrentQtyPending, TypePackages.ToList(), UomsDefaultDescription);
+                LblQtyPendigValue.Text = GetComplexFormatQty(CurrentQtyPending, TypePackages.ToList(), ref UomsDefaultDescription);
                 // Remaining starts equal to pending.
                 LblQtyRemainingValue.Text = LblQtyPendigValue.Text;
                 var DescriptionUomQtyLength = UomsDefaultDescription.Length;
