@@ -18,7 +18,7 @@ public class InventoryTests
 
     static void AddCount(AppSession app, long locationId, long itemId, decimal qty) => app.Read(s =>
     {
-        s.Inventory.Counts.Add(new InvCountRow { InvcId = s.Inventory.Counts.Count + 1, InvtId = 4001, IntlId = locationId == 9101 ? 1 : 2, LocationId = locationId, LpnId = 1, ItemId = itemId, Qty = qty, QaStateId = 1 });
+        s.Inventory.Counts.Add(new InvCountRow { InvcId = s.Inventory.Counts.Select(c => c.InvcId).DefaultIfEmpty().Max() + 1, InvtId = 4001, IntlId = locationId == 9101 ? 1 : 2, LocationId = locationId, LpnId = 1, ItemId = itemId, Qty = qty, QaStateId = 1 });
         return 0;
     });
 
@@ -178,6 +178,13 @@ public class InventoryTests
         screen = app.Run("answer Aceptar");
         Assert.Contains("!! alert \"Mensaje\": Conteo borrado correctamente!", screen);
         Assert.DoesNotContain("Café molido", screen);
+        Assert.Equal(504, app.Read(s => s.Inventory.Counts.Single().ItemId));
+
+        // A deletion refused for an expired token is sent again once the token is renewed.
+        AddCount(app, 9101, 502, 3);
+        app.Run("answer\nback\ntap Menu\nanswer Conteos en la ubicación");
+        app.Store.AdvanceClock(TimeSpan.FromMinutes(31));
+        Assert.Contains("!! alert \"Mensaje\": Conteo borrado correctamente!", app.Run("tap Eliminar\nanswer Aceptar"));
         Assert.Equal(504, app.Read(s => s.Inventory.Counts.Single().ItemId));
     }
 

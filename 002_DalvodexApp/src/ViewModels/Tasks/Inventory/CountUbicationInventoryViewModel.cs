@@ -260,8 +260,16 @@ namespace Dalvodex.App.ViewModels.Tasks.Inventory
                         return;
                     }
 
-                    QueryTaskCounts();
-                    return;
+                    PageDialog.ShowLoading("Cargando...");
+                    response = await ApiManager.DeleteInventoryCount(deletedInventory);
+                    PageDialog.HideLoading();
+
+                    if (!response.IsSuccessStatusCode)
+                    {
+                        NoSuccessApi("No se pudo obtener los datos");
+                        QueryTaskCounts();
+                        return;
+                    }
                 }
                 
                 // The body is read in full and not used; the list is refreshed from the server
