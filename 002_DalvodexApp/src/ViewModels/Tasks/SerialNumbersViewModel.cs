@@ -21,7 +21,19 @@ public class SerialNumbersViewModel : BaseViewModel
         if (product != null)
             SerialNumberList = new ObservableCollection<SerialNumber>(product.SerialNumber);
     }
-    public string SerialNumnberCode { get; set; }
+    string _serialNumnberCode;
+    public string SerialNumnberCode
+    {
+        get
+        {
+            return _serialNumnberCode;
+        }
+        set
+        {
+            _serialNumnberCode = value;
+            RaisedPropertyChange();
+        }
+    }
     public ObservableCollection<SerialNumber> _serialNumberList = new ObservableCollection<SerialNumber>();
     public ObservableCollection<SerialNumber> SerialNumberList
     {
@@ -41,7 +53,7 @@ public class SerialNumbersViewModel : BaseViewModel
         // Null or empty codes are skipped, but duplicates are still appended.
         if (!string.IsNullOrEmpty(SerialNumnberCode))
             SerialNumberList.Add(new SerialNumber(SerialNumnberCode));
-        // Clears the code even when nothing was added; the view is not notified of this change.
+        // Clears the code even when nothing was added; the view is notified of this change.
         SerialNumnberCode = string.Empty;
     }
 
