@@ -109,6 +109,11 @@ namespace Dalvodex.App.ViewModels.Tasks
         /// </summary>
         void SelectSearch()
         {
+            if (InboundOrderlinesListAux == null)
+            {
+                return;
+            }
+
             var temp = InboundOrderlinesListAux.ToList();
             // Ordinal, case-sensitive substring match on SKU or description; an empty search
             // matches every line, e.g. "AB" matches SKU "XAB1" but not "xab1".
