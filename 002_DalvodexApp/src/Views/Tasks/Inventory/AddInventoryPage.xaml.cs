@@ -186,6 +186,10 @@ namespace Dalvodex.App.Views.Tasks.Inventory
             {
                 qtyPack.Focus();
             }
+            else if (pnlEstado.IsVisible)
+            {
+                CmbQualityStates.Focus();
+            }
             else if (pnlLote.IsVisible)
             {
                 TxtLote.Focus();
