@@ -235,7 +235,7 @@ namespace Dalvodex.App.ViewModels.Tasks
         /// into GetTheBestSugestUom. Example: 25 with packs of 1, 6 and 12 gives "2 ... " for 12,
         /// then the remainder 1 gives "1 ... " for 1, and the loop stops at 0.
         /// </summary>
-        private string GetComplexFormatQty(decimal qty, List<TmtItemUom> typePackages, string DefaultDescriptionUom)
+        private string GetComplexFormatQty(decimal qty, List<TmtItemUom> typePackages, ref string DefaultDescriptionUom)
         {
             List<string> ListaCantidadEmpaque;
             // The cast truncates any fractional part of qty, so only whole units are broken down.
@@ -261,8 +261,6 @@ namespace Dalvodex.App.ViewModels.Tasks
 
                 if (counter == 0)
                 {
-                    // DefaultDescriptionUom is passed by value, so this assignment is never seen
-                    // by the caller.
                     DefaultDescriptionUom = DescriptionUom;
                 }
                 counter += 1;
@@ -546,7 +544,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                 // shows it broken into packages. Example: ordered 30, picked 5 gives 25.
                 QtyPending = decimal.Parse(_PickingLine.TplQty.ToString()) - decimal.Parse(_PickingLine.TplQtySelected.ToString());
                 LblQtyPickedValue.Text = TplQtySelectedValue.ToString() + " " + _PickingLine.UomPrDescription;
-                LblQtyPendigValue.Text = GetComplexFormatQty(QtyPending, ItemUomList.ToList(), UomsDefaultDescription);
+                LblQtyPendigValue.Text = GetComplexFormatQty(QtyPending, ItemUomList.ToList(), ref UomsDefaultDescription);
 
                 LblQtyRemainingValue.Text = LblQtyPendigValue.Text;
 
@@ -554,8 +552,8 @@ namespace Dalvodex.App.ViewModels.Tasks
                 {
                     MessagingCenter.Send("PickingDetailFocus", "PickingDetailFocus");
                 }
-                // UomsDefaultDescription stays empty here, so every description matches the empty
-                // prefix at the first item. The loop then stops at the first unit.
+                // UomsDefaultDescription is the largest package of the pending split; the first
+                // unit whose description starts with it is chosen.
                 int AuxPosCmbUOM = UomsDefaultDescription.Length;
                 foreach (TmtItemUom item in GetItemsUom)
                 {
