@@ -127,7 +127,11 @@ namespace Dalvodex.App.ViewModels.Functions
                 Orders = new ObservableCollection<VinInboundOrder>(listDataOrders);
                 TotalOrders = Orders.Count();
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                PageDialog.HideLoading();
+                NoSuccessApi("No se pudo obtener los datos");
+            }
             finally
             {
                 IsBusy = false;

@@ -1001,7 +1001,8 @@ namespace Dalvodex.App.ViewModels.Tasks
 			}
 			catch (Exception)
 			{
-				//ignore
+				PageDialog.HideLoading();
+				NoSuccessApi("No se pudo obtener los datos");
 			}
 			finally
 			{
@@ -2102,7 +2103,8 @@ namespace Dalvodex.App.ViewModels.Tasks
 			}
 			catch (Exception)
 			{
-				//ignore
+				PageDialog.HideLoading();
+				NoSuccessApi("No se pudo obtener los datos");
 			}
 			finally
 			{

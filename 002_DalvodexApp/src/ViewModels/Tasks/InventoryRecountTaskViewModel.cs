@@ -238,6 +238,7 @@ namespace Dalvodex.App.ViewModels.Tasks
             }
             catch (Exception e)
             {
+                PageDialog.HideLoading();
                 PageDialog.Alert(e.Message, "Error:", "Aceptar");
                 return false;
             }

@@ -1169,6 +1169,7 @@ namespace Dalvodex.App.ViewModels.Tasks
             }
             catch (Exception)
             {
+                PageDialog.HideLoading();
                 this.PageDialog.Alert("Ha ocurrido algo inesperado, vuélvelo a intentar.", "Error", "Aceptar");
                 return;
             }

@@ -234,6 +234,7 @@ namespace Dalvodex.App.ViewModels.Tasks
             }
             catch (Exception err)
             {
+                PageDialog.HideLoading();
                 PageDialog.Alert(err.Message, "Error:", "Aceptar");
                 throw err;
             }
@@ -325,6 +326,7 @@ namespace Dalvodex.App.ViewModels.Tasks
             }
             catch (Exception err)
             {
+                PageDialog.HideLoading();
                 await PageDialog.AlertAsync(err.Message, "Error", "Aceptar");
 
             }
@@ -433,6 +435,7 @@ namespace Dalvodex.App.ViewModels.Tasks
             }
             catch (Exception err)
             {
+                PageDialog.HideLoading();
                 PageDialog.Alert(err.Message, "Error:", "Aceptar");
                 throw err;
             }
@@ -513,6 +516,7 @@ namespace Dalvodex.App.ViewModels.Tasks
             }
             catch (Exception err)
             {
+                PageDialog.HideLoading();
                 PageDialog.Alert(err.Message, "Error", "Aceptar");
             }
 

@@ -729,6 +729,7 @@ namespace Dalvodex.App.ViewModels.Tasks
             }
             catch (Exception Ex)
             {
+                PageDialog.HideLoading();
                 PageDialog.Alert(Ex.Message, "Error:", "Aceptar");
             }
         }
@@ -862,7 +863,9 @@ namespace Dalvodex.App.ViewModels.Tasks
             }
             catch (Exception ex)
             {
+                PageDialog.HideLoading();
                 Console.WriteLine(ex.Message);
+                NoSuccessApi("No se pudo obtener los datos");
             }
         }
 
@@ -927,7 +930,9 @@ namespace Dalvodex.App.ViewModels.Tasks
             }
             catch (Exception ex)
             {
+                PageDialog.HideLoading();
                 Console.WriteLine(ex.Message);
+                NoSuccessApi("No se pudo obtener los datos");
             }
         }
 
@@ -1186,6 +1191,7 @@ namespace Dalvodex.App.ViewModels.Tasks
             }
             catch (Exception Ex)
             {
+                PageDialog.HideLoading();
                 PageDialog.Alert(Ex.Message, "Error", "Aceptar");
             }
             finally
@@ -1273,6 +1279,7 @@ namespace Dalvodex.App.ViewModels.Tasks
             }
             catch (Exception ex)
             {
+                PageDialog.HideLoading();
                 PageDialog.AlertAsync(ex.Message, "Error", "Aceptar");
             }
         }

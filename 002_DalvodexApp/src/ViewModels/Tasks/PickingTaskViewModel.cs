@@ -305,6 +305,7 @@ namespace Dalvodex.App.ViewModels.Tasks
             }
             catch (Exception ex)
             {
+                PageDialog.HideLoading();
                 PageDialog.Alert(ex.Message, "Error:", "Aceptar");
             }
         }
@@ -505,6 +506,7 @@ namespace Dalvodex.App.ViewModels.Tasks
             }
             catch (Exception ex)
             {
+                PageDialog.HideLoading();
                 PageDialog.Alert(ex.Message, "Error", "Aceptar");
             }
 

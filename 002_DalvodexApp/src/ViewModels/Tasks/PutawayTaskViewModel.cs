@@ -291,7 +291,8 @@ namespace Dalvodex.App.ViewModels.Tasks
             }
             catch (Exception)
             {
-
+                PageDialog.HideLoading();
+                NoSuccessApi("No se pudo obtener los datos");
             }
             // This line is reached on success, on the empty-items path, and after any exception.
             // It is skipped only on the early returns taken after a failed request or a retry.

@@ -402,7 +402,11 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
                     GlobalSetting.GetInstance().InboundOrderLines = new List<VibInboundOrderlinesVo1>();
                 }
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                PageDialog.HideLoading();
+                NoSuccessApi("No se pudo obtener los datos");
+            }
             finally { IsBusy = false; }
         }
 

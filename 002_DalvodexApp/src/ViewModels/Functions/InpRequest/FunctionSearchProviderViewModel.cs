@@ -334,7 +334,9 @@ public class FunctionSearchProviderViewModel : BaseViewModel
         }
         catch (Exception e)
         {
+            PageDialog.HideLoading();
             Console.WriteLine();
+            NoSuccessApi("No se pudo obtener los datos");
         }
     }
 
@@ -404,7 +406,9 @@ public class FunctionSearchProviderViewModel : BaseViewModel
         }
         catch (Exception e)
         {
+            PageDialog.HideLoading();
             Console.WriteLine();
+            NoSuccessApi("No se pudo obtener los datos");
         }
     }
 
