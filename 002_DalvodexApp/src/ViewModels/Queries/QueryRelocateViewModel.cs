@@ -164,10 +164,9 @@ namespace Dalvodex.App.ViewModels.Queries
         {
             // The one-second wait lets Shell set QueryLocationsString before it is parsed, since
             // this runs from the constructor before navigation applies the query. If the value is
-            // still null when the wait ends, deserialization throws, and because this method is
-            // async void the exception is not observed by the caller.
+            // still null when the wait ends, an empty list is loaded.
             await Task.Delay(1000);
-            QueryLocations = new ObservableCollection<TinLpnVo6Model>(JsonConvert.DeserializeObject<List<TinLpnVo6Model>>(QueryLocationsString));
+            QueryLocations = new ObservableCollection<TinLpnVo6Model>(JsonConvert.DeserializeObject<List<TinLpnVo6Model>>(QueryLocationsString ?? "[]"));
             LpiIds = string.Empty;
             // Builds a comma-separated list of the selected items only. For example, with ids 12,
             // 15 and 20 where 15 is unselected, the result is "12,20". If nothing is selected, it
