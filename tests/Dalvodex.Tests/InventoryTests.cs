@@ -66,6 +66,8 @@ public class InventoryTests
 
         var screen = app.Run("answer\ntype Cantidad=3\npick Tipo=2\ntap Aceptar");
         Assert.Contains("!! alert \"Confirmar\": Confirmar \n3 CAJA!", screen);
+        // The token has expired by the confirmation: it is renewed and the count sent again.
+        app.Store.AdvanceClock(TimeSpan.FromMinutes(31));
         screen = app.Run("answer Aceptar");
         Assert.Contains("Arroz 1 kg", screen);
 

@@ -110,6 +110,8 @@ public class OrdersTests
 
         screen = app.Run("type Factura No=FV-9999\ntap Detalle");
         Assert.Contains("Total: 2\n  1) Sku: 7701001", screen);
+        // The token has expired by the save: it is renewed and the save sent again.
+        app.Store.AdvanceClock(TimeSpan.FromMinutes(31));
         screen = app.Run("tap Guardar\nanswer");
         Assert.Contains("1) Pedido: 5101 | Documento: FV-9999", screen);
         Assert.Equal(("FV-9999", 2), app.Read(s => (s.Inbound.Order("CENTRAL", 5101).Invoice, s.Inbound.LinesOf(5101).Count)));

@@ -223,8 +223,9 @@ namespace Dalvodex.App.ViewModels.Tasks
                     if (!await IsRefreshToken(response))
                     {
                         NoSuccessApi("La tarea no fue encontrada");
+                        return false;
                     }
-                    return false;
+                    return await CompleteInventoryTaskRc(query);
                 }
 
                 // The first message must contain "SUCCESS"; otherwise it is the reason shown.

@@ -1127,10 +1127,14 @@ namespace Dalvodex.App.ViewModels.Tasks
                             return;
                         }
 
-                        // After a token refresh the screen is reloaded instead of resending, so
-                        // the operator has to confirm the count again.
-                        this.InitData();
-                        return;
+                        PageDialog.ShowLoading("Enviando información");
+                        httpResponse = await this.ApiManager.CreateCountInventory(dto);
+                        PageDialog.HideLoading();
+                        if (!httpResponse.IsSuccessStatusCode)
+                        {
+                            this.NoSuccessApi("Hubo un problema al enviar los datos");
+                            return;
+                        }
                     }
 
 
@@ -1237,9 +1241,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                     return;
                 }
 
-                // After a token refresh the screen is reloaded instead of resending, so the
-                // operator has to mark the location again.
-                this.InitData();
+                this.ConfirmEmptyUbication();
                 return;
             }
 

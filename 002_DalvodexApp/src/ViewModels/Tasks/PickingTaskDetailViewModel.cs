@@ -332,12 +332,10 @@ namespace Dalvodex.App.ViewModels.Tasks
                 var result = await ApiManager.GetListItemsUomsbyId(filter);
                 if (!result.IsSuccessStatusCode)
                 {
-                    // After a token refresh the screen is reloaded and the check reports false, so
-                    // Save stops and the worker must confirm again.
+                    // After a token refresh the check runs again.
                     if (await IsRefreshToken(result))
                     {
-                        Initialize();
-                        return false;
+                        return await SkuValidated();
                     }
                     else
                     {

@@ -368,7 +368,7 @@ public class BoxAuditViewModel : BaseViewModel
                 return;
             }
 
-            GetTasks();
+            await OnEnterCode();
             return;
         }
 

@@ -548,7 +548,7 @@ namespace Dalvodex.App.ViewModels.Functions.Certifications
                     NoSuccessApi("No se pudo obtener los datos");
                     return;
                 }                
-                GetTasks();
+                await OnEnterCode();
                 return;
             }
             // Focus returns to the code field before the answer is read, so the next scan can

@@ -608,9 +608,8 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
                     NoSuccessApi("No se pudo enviar los datos");
                     return;
                 }
-                // After a refreshed token the whole screen is reloaded, and the save is not
-                // resent; the user must press save again.
-                GetData();
+                // After a refreshed token the save is sent again.
+                OnSaveCommand();
                 return;
             }
             // The body is read as a list of strings, and its first entry is shown as the order

@@ -1369,16 +1369,21 @@ namespace Dalvodex.App.ViewModels.Tasks.Inventory
                 };
 
                 var responseCreate = await ApiManager.CreateCountInventory(model);
-                // After a successful token refresh this returns without posting, so the user has
-                // to press accept again.
+                // After a successful token refresh the count is posted again.
                 if (!responseCreate.IsSuccessStatusCode)
                 {
                     if (!await IsRefreshToken(responseCreate))
                     {
                         NoSuccessApi("No se pudo obtener los datos");
+                        return;
                     }
 
-                    return;
+                    responseCreate = await ApiManager.CreateCountInventory(model);
+                    if (!responseCreate.IsSuccessStatusCode)
+                    {
+                        NoSuccessApi("No se pudo obtener los datos");
+                        return;
+                    }
                 }
                 var itemsCrearModificarTarea = await ConvertListData<string>(responseCreate);
                 string strMessageStatus = string.Empty;
