@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Dalvodex.Tests;
 
-/// <summary>The administrator's sign-in and the client's feature switches (issue 5).</summary>
+/// <summary>The administrator's sign-in and the client's feature switches.</summary>
 public class AdminTests
 {
     [Fact]

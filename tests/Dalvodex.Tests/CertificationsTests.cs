@@ -5,7 +5,7 @@ using Xunit;
 namespace Dalvodex.Tests;
 
 /// <summary>
-/// Certifications: the menus, box audit with the calculator, balance picking on a phone and a tablet (issue 14),
+/// Certifications: the menus, box audit with the calculator, balance picking on a phone and a tablet,
 /// over task 1003's picking order 7001: coffee (30) and rice (10) at A-02-01, two serial phones at B-01-01.
 /// </summary>
 public class CertificationsTests

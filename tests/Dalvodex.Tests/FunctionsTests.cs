@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Dalvodex.Tests;
 
-/// <summary>Functions: the menu, relocate an LPN, transfer between LPNs, RTA (issue 12).</summary>
+/// <summary>Functions: the menu, relocate an LPN, transfer between LPNs, RTA.</summary>
 public class FunctionsTests
 {
     [Fact]

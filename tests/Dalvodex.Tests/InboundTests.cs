@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Dalvodex.Tests;
 
-/// <summary>Inbound receipt of task 1001, order 5001 (issue 7).</summary>
+/// <summary>Inbound receipt of task 1001, order 5001.</summary>
 public class InboundTests
 {
     /// <summary>Signs in (after setting up the store), starts task 1001 and answers its screen.</summary>

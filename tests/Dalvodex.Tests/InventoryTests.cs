@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Dalvodex.Tests;
 
-/// <summary>Inventory count (task 1005, WC) and recount (task 1006, WR) (issue 10).</summary>
+/// <summary>Inventory count (task 1005, WC) and recount (task 1006, WR).</summary>
 public class InventoryTests
 {
     const string Next = "\uf061", Previous = "\uf060";

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Dalvodex.Tests;
 
-/// <summary>Purchase orders (Pedidos de Entrada): list, new order, its lines, save and edit (issue 13).</summary>
+/// <summary>Purchase orders (Pedidos de Entrada): list, new order, its lines, save and edit.</summary>
 public class OrdersTests
 {
     const string Open = "tap Funciones\ntap Pedido de Entrada\n";

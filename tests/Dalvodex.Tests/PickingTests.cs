@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Dalvodex.Tests;
 
-/// <summary>Picking: order 7001 of task 1003 (confirms LPN, location and SKU), 7003 of task 1009 (issue 9).</summary>
+/// <summary>Picking: order 7001 of task 1003 (confirms LPN, location and SKU), 7003 of task 1009.</summary>
 public class PickingTests
 {
     const string Previous = "\uf104", Next = "\uf105", ReadLpn = "\uf30a";

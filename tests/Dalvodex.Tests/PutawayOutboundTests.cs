@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Dalvodex.Tests;
 
-/// <summary>Putaway (task 1002, pallet LP00000123 to A-02-01) and outbound (task 1004, order 7002) (issue 8).</summary>
+/// <summary>Putaway (task 1002, pallet LP00000123 to A-02-01) and outbound (task 1004, order 7002).</summary>
 public class PutawayOutboundTests
 {
     static AppSession Putaway()

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Dalvodex.Tests;
 
-/// <summary>Queries: location, LPN, search by serial/SKU, and relocating or transferring its selection (issue 11).</summary>
+/// <summary>Queries: location, LPN, search by serial/SKU, and relocating or transferring its selection.</summary>
 public class QueriesTests
 {
     const string Search = "tap Consultas\ntap Serial / Referencia\n";

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Dalvodex.Tests;
 
-/// <summary>The task list and the task options popup (issue 6).</summary>
+/// <summary>The task list and the task options popup.</summary>
 public class TasksTests
 {
     [Fact]
