@@ -992,8 +992,8 @@ namespace Dalvodex.App.ViewModels.Tasks
 					return;
 				}
 
-				// Example: 30 received of 120 ordered gives Progress 0.3 (rounded to 0.2 by
-				// banker's rounding? no: 0.25 rounds to 0.2) and ProgressNumber 25.0.
+				// Example: 30 received of 120 ordered gives Progress 0.2 (Decimal.Round takes 0.25
+				// to the even digit) and ProgressNumber 25.0.
 				decimal porcentaje = PorcentQtyReceived / PorcentQty;
 				decimal decPogressNumber = porcentaje * 100;
 				Progress = Decimal.Round(porcentaje, 1);
