@@ -1477,7 +1477,7 @@ namespace Dalvodex.App.ViewModels.Tasks
 
 					// Dates are checked as three "/"-separated numeric parts taken as year, month
 					// and day. Text with fewer than three parts throws an IndexOutOfRange, and the
-					// outer catch ends the save silently.
+					// outer catch alerts the user.
 					if (!IsNumeric(TxtFechaFabricacion.Text.Split('/')[0]))
 					{
 						await Shell.Current.DisplayAlert("Alert", "Es necesario ingresar una fecha de fabricación valida", "OK");
@@ -1694,6 +1694,7 @@ namespace Dalvodex.App.ViewModels.Tasks
 			catch (Exception ex)
 			{
 				Console.WriteLine(ex);
+				await PageDialog.AlertAsync(ex.Message, "Alerta", "Aceptar");
 			}
 			finally
 			{
