@@ -1397,13 +1397,13 @@ namespace Dalvodex.App.ViewModels.Tasks
 				decimal Peso = 0;
 				string JsonAdicionales = string.Empty;
 
-				int YearFab = 0;
-				int monthFab = 0;
 				int dayFab = 0;
+				int monthFab = 0;
+				int yearFab = 0;
 
-				int YearVen = 0;
-				int monthVen = 0;
 				int dayVen = 0;
+				int monthVen = 0;
+				int yearVen = 0;
 
 
 				if (string.IsNullOrEmpty(LPNCode))
@@ -1475,8 +1475,8 @@ namespace Dalvodex.App.ViewModels.Tasks
 						return;
 					}
 
-					// Dates are checked as three "/"-separated numeric parts taken as year, month
-					// and day. Text with fewer than three parts throws an IndexOutOfRange, and the
+					// Dates are checked as three "/"-separated numeric parts taken as day, month
+					// and year. Text with fewer than three parts throws an IndexOutOfRange, and the
 					// outer catch alerts the user.
 					if (!IsNumeric(TxtFechaFabricacion.Text.Split('/')[0]))
 					{
@@ -1499,11 +1499,11 @@ namespace Dalvodex.App.ViewModels.Tasks
 						return;
 					}
 
-					YearFab = Convert.ToInt32(TxtFechaFabricacion.Text.Split("/")[0]);
+					dayFab = Convert.ToInt32(TxtFechaFabricacion.Text.Split("/")[0]);
 					monthFab = Convert.ToInt32(TxtFechaFabricacion.Text.Split("/")[1]);
-					dayFab = Convert.ToInt32(TxtFechaFabricacion.Text.Split("/")[2]);
+					yearFab = Convert.ToInt32(TxtFechaFabricacion.Text.Split("/")[2]);
 
-					if (Util.ValidarFecha(YearFab, monthFab, dayFab))
+					if (Util.ValidarFecha(dayFab, monthFab, yearFab))
 					{
 						Util.CTypeDate(TxtFechaFabricacion.Text, "dd/MM/yyyy");
 					}
@@ -1514,9 +1514,9 @@ namespace Dalvodex.App.ViewModels.Tasks
 						return;
 					}
 
-					// The date is rebuilt as "d/MM/yyyy" and compared with today. How
+					// The date is rebuilt as year/MM/dd and compared with today. How
 					// Convert.ToDateTime reads this string depends on the current culture.
-					if (Convert.ToDateTime(dayFab + "/" + monthFab.ToString("D2") + "/" + YearFab.ToString("D2")) > Convert.ToDateTime(DateTime.Now.ToString("yyyy/MM/dd")))
+					if (Convert.ToDateTime(yearFab + "/" + monthFab.ToString("D2") + "/" + dayFab.ToString("D2")) > Convert.ToDateTime(DateTime.Now.ToString("yyyy/MM/dd")))
 					{
 						await Shell.Current.DisplayAlert("Alert", "La fecha de fabricación no puede ser mayor a la fecha actual", "OK");
 						MessagingCenter.Send("SetFocusInbTsk", "SetFocusInbTsk", "TxtFechaFabricacion");
@@ -1554,11 +1554,11 @@ namespace Dalvodex.App.ViewModels.Tasks
 						return;
 					}
 
-					YearVen = Convert.ToInt32(TxtFechaVencimiento.Text.Split("/")[0]);
+					dayVen = Convert.ToInt32(TxtFechaVencimiento.Text.Split("/")[0]);
 					monthVen = Convert.ToInt32(TxtFechaVencimiento.Text.Split("/")[1]);
-					dayVen = Convert.ToInt32(TxtFechaVencimiento.Text.Split("/")[2]);
+					yearVen = Convert.ToInt32(TxtFechaVencimiento.Text.Split("/")[2]);
 
-					if (Util.ValidarFecha(YearVen, monthVen, dayVen))
+					if (Util.ValidarFecha(dayVen, monthVen, yearVen))
 					{
 						Util.CTypeDate(TxtFechaVencimiento.Text, "dd/MM/yyyy");
 					}
@@ -1574,7 +1574,7 @@ namespace Dalvodex.App.ViewModels.Tasks
 				// comparison only runs when both dates were parsed above.
 				if (PnlFabricacion.Visible && PnlVencimiento.Visible)
 				{
-					if (Convert.ToDateTime(dayVen + "/" + monthVen.ToString("D2") + "/" + YearVen.ToString("D2")) < Convert.ToDateTime(dayFab + "/" + monthFab.ToString("D2") + "/" + YearFab.ToString("D2")))
+					if (Convert.ToDateTime(yearVen + "/" + monthVen.ToString("D2") + "/" + dayVen.ToString("D2")) < Convert.ToDateTime(yearFab + "/" + monthFab.ToString("D2") + "/" + dayFab.ToString("D2")))
 					{
 						await Shell.Current.DisplayAlert("Alert", "La fecha de vencimiento debe ser mayor a la de fabricación", "OK");
 						MessagingCenter.Send("SetFocusInbTsk", "SetFocusInbTsk", "TxtFechaVencimiento");
@@ -2172,9 +2172,8 @@ namespace Dalvodex.App.ViewModels.Tasks
 			}
 
 			// Navigation back and the state-update message run after the finally block. They also
-			// run when the API returned an error and after an exception. They are skipped only on
-			// the early returns: cancel, the non-success status code paths, or a non-SUCCESS
-			// reply.
+			// run after an exception, which the catch swallows. They are skipped on the early
+			// returns: cancel, the non-success status code paths, or a non-SUCCESS reply.
 			await Shell.Current.GoToAsync("..");
 			MessagingCenter.Send("UpdateStateTask", "UpdateStateTask");
 		}
