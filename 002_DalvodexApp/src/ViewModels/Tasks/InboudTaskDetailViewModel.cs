@@ -2069,7 +2069,7 @@ namespace Dalvodex.App.ViewModels.Tasks
 					LpnCode = LPNCode,
 					DepotId = (long)login.selectedDepot_id,
 					OwnerId = (long)login.selectedOwner_id,
-					TskId = Convert.ToInt64(task.TskId),
+					TskId = task.TskId,
 					LocationId = lnLocationId,
 					LocationType = strLoactionType,
 				};
@@ -2133,7 +2133,7 @@ namespace Dalvodex.App.ViewModels.Tasks
 				VmtUpdateTaskQuery pAttributes = new VmtUpdateTaskQuery()
 				{
 					Node = login.selectedNode,
-					TskId = Convert.ToInt64(GlobalSetting.GetInstance().Task.TskId),
+					TskId = GlobalSetting.GetInstance().Task.TskId,
 					TskNewState = "CP",
 					TskUsername = login.user_name,
 				};

@@ -582,7 +582,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                 // SelectedPick is the unit marked default, or null when units exist but none is
                 // marked. Save multiplies the typed quantity by its each-value.
                 SelectedPick = (ItemsPick.Count() != 0) ? ItemsPick.Where(i => i.UomDefault == "Y").FirstOrDefault() : new TmtItemUom();
-                if ((decimal)TplQtySelectedValue < _PickingLine.TplQty)
+                if (TplQtySelectedValue < _PickingLine.TplQty)
                 {
                     PnlQtyPicking.IsVisible = true;
                     PnlQtyPending.IsVisible = true;
@@ -1054,7 +1054,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                 var xid = (int)PickingLines.TplId;
                 if (PickingLines.TplQtySelected != 0)
                 {
-                    x1 = (decimal)PickingLines.TplQtySelected;
+                    x1 = PickingLines.TplQtySelected;
                 }
 
 
@@ -1071,7 +1071,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                 try
                 {
                     QtySelected = decimal.Parse(TxtQtyPack.Text);
-                    UEach = (decimal)SelectedPick.ItuEachValue;
+                    UEach = SelectedPick.ItuEachValue;
                 }
                 catch (Exception EX)
                 {
@@ -1120,7 +1120,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                 }
                 // Sent quantity is in primary units: the typed count times the selected unit's
                 // each-value.
-                decimal nAmount = Convert.ToDecimal(SelectedPick.ItuEachValue) * Convert.ToDecimal(TxtQtyPack.Text);
+                decimal nAmount = SelectedPick.ItuEachValue * Convert.ToDecimal(TxtQtyPack.Text);
 
                 var orderLineFilter = new CreatePickingOrderLineDto
                 {

@@ -391,7 +391,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                 VmtUpdateTaskQuery criteria = new VmtUpdateTaskQuery
                 {
                     Node = store.selectedNode,
-                    TskId = Convert.ToInt64(GlobalSetting.GetInstance().Task.TskId),
+                    TskId = GlobalSetting.GetInstance().Task.TskId,
                     TskNewState = "CP",
                     TskUsername = store.user_name
                 };
