@@ -48,8 +48,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                 return;
             }
 
-            int totalChars = int.Parse(CapturedCodes) + 1;
-            CapturedCodes = totalChars.ToString();
+            CapturedCodes = (int.Parse(CapturedCodes) + 1).ToString();
         }
 
         public string SelectedCode

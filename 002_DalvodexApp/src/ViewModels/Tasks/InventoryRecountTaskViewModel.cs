@@ -180,9 +180,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                 return await Task.FromResult<VinInventoryTasksRcVo1>(null);
             }
 
-            VinInventoryTasksRcVo1 InventoryGroundTaskRc = inventoryTaskRcList.FirstOrDefault();
-            
-            return await Task.FromResult<VinInventoryTasksRcVo1>(InventoryGroundTaskRc);
+            return await Task.FromResult<VinInventoryTasksRcVo1>(inventoryTaskRcList.FirstOrDefault());
         }
 
         private object GetFormatQty(decimal Cantidad)

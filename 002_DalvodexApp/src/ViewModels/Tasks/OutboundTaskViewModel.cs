@@ -229,8 +229,7 @@ namespace Dalvodex.App.ViewModels.Tasks
 
                 if (result is null) { return null; }
 
-                var ListItems = result.FirstOrDefault();
-                return ListItems;
+                return result.FirstOrDefault();
             }
             catch (Exception err)
             {

@@ -114,10 +114,9 @@ namespace Dalvodex.App.ViewModels.Tasks
                 return;
             }
 
-            var temp = InboundOrderlinesListAux.ToList();
             // Ordinal, case-sensitive substring match on SKU or description; an empty search
             // matches every line, e.g. "AB" matches SKU "XAB1" but not "xab1".
-            var inboundOrderlinesFilter = temp.Where(t => t.MaiSku.Contains(SearchTask) ||
+            var inboundOrderlinesFilter = InboundOrderlinesListAux.Where(t => t.MaiSku.Contains(SearchTask) ||
                                                         t.MaiDescription.Contains(SearchTask)).ToList();
             InboundOrderlinesList = new
                     ObservableCollection<VibInboundOrderlinesVo1>(

@@ -61,8 +61,7 @@ namespace Dalvodex.App.ViewModels.Tasks.Inventory
 
             // Example: "4" becomes "5". Parsing stays valid only while CapturedCodes is set
             // nowhere but here and its "0" start.
-            int totalChars = int.Parse(CapturedCodes) + 1;
-            CapturedCodes = totalChars.ToString();
+            CapturedCodes = (int.Parse(CapturedCodes) + 1).ToString();
         }
 
         public string SelectedCode
