@@ -952,7 +952,7 @@ namespace Dalvodex.App.ViewModels.Tasks.Inventory
                                         }
                                     }
                                     // For serial-tracked items the quantity is the number of
-                                    // distinct serials, and the field is read-only.
+                                    // serials read, and the field is read-only.
                                     txtQty.Text = SerialNumbers.Count.ToString();
                                 }
                             }
@@ -1341,7 +1341,7 @@ namespace Dalvodex.App.ViewModels.Tasks.Inventory
                     return;
                 }
 
-                // QstId is cast to long, which throws if the selected quality state has no id.
+                // QstId is a decimal; it is narrowed to the query's long field.
                 long intQualityStateId = (long)QualityState.QstId;
                 var login = Dalvodex.App.GlobalSetting.GetInstance().Login;
                 var Task = Dalvodex.App.GlobalSetting.GetInstance().Task;
