@@ -21,7 +21,7 @@ namespace Dalvodex.App.ViewModels.Queries
         List<TinLpnVo6Model> querysSelected;
         List<TinLpnVo6Model> querysSelectedAux;
         TinInventoryBySerialDto check;
-        bool isMixinBatch;
+        bool mEntradaCheck;
         bool ubicaciónCheck = true;
         bool mSalidaCheck;
         bool isPreviousEnabled;
@@ -556,14 +556,13 @@ namespace Dalvodex.App.ViewModels.Queries
 
         public bool MEntradaCheck
         {
-            // This property uses the isMixinBatch field as its store.
-            get => isMixinBatch;
+            get => mEntradaCheck;
             set
             {
-                if (isMixinBatch == value)
+                if (mEntradaCheck == value)
                     return;
 
-                isMixinBatch = value;
+                mEntradaCheck = value;
                 OnPropertyChanged();
             }
         }

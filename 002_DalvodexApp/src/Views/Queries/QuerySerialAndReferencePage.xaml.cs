@@ -55,10 +55,10 @@ namespace Dalvodex.App.Views.Queries
         {
             // The tap passes the bound item as its parameter; anything else makes this null and
             // the next line throws.
-            var dynamicParameters = ((TappedEventArgs)e).Parameter as TinLpnVo6Model;
+            var item = ((TappedEventArgs)e).Parameter as TinLpnVo6Model;
             // The flag is flipped here before the view model is told of the selection.
-            dynamicParameters.IsSelected = !dynamicParameters.IsSelected;
-            querySerialAndReferenceViewModel.SelectedItem(dynamicParameters);
+            item.IsSelected = !item.IsSelected;
+            querySerialAndReferenceViewModel.SelectedItem(item);
 
             return;
         }

@@ -17,10 +17,10 @@ namespace Dalvodex.App.Views.Templates
         /// </summary>
         private void Aceptar_Clicked(object sender, EventArgs e)
         {
-            InventoryModel oPickingDetail = (sender as Button).BindingContext as InventoryModel;
+            InventoryModel inventoryLine = (sender as Button).BindingContext as InventoryModel;
             // Subscribers must match this exact sender type, message name and argument type; the
             // item is null when the button's context is not an InventoryModel.
-            MessagingCenter.Send<string, InventoryModel>("InventoryAceptClicked", "InventoryAceptClicked", oPickingDetail);
+            MessagingCenter.Send<string, InventoryModel>("InventoryAceptClicked", "InventoryAceptClicked", inventoryLine);
         }
     }
 }

@@ -583,13 +583,13 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
                         return;
                     }
                     
-                    int intFecVenDia2 = Convert.ToInt32(TxtFechaVencimiento.Text.Split('/')[0]);
+                    int intFecVenDia = Convert.ToInt32(TxtFechaVencimiento.Text.Split('/')[0]);
                     intFecVenMes = Convert.ToInt32(TxtFechaVencimiento.Text.Split('/')[1]);
                     intFecVenAnio = Convert.ToInt32(TxtFechaVencimiento.Text.Split('/')[2]);
 
                     // Unlike the manufacture date, the expiry date is not compared with today, so
                     // past and future expiry dates are both accepted.
-                    if (Util.ValidarFecha(intFecVenDia2, intFecVenMes, intFecVenAnio))
+                    if (Util.ValidarFecha(intFecVenDia, intFecVenMes, intFecVenAnio))
                     {
                         dateFecVen = Util.CTypeDate(TxtFechaVencimiento.Text, "dd/MM/yyyy");
                     }

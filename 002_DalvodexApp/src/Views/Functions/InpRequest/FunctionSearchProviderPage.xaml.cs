@@ -26,8 +26,8 @@ namespace Dalvodex.App.Views.Functions.InpRequest
         {
             // The tapped Frame passes its bound supplier as CommandParameter; a parameter of
             // another type reaches SetProvider as null.
-            Models.Functions.VmtProvidersVo1 productdata = ((TappedEventArgs)e).Parameter as Models.Functions.VmtProvidersVo1;
-            this.functionSearchProviderViewModel.SetProvider(productdata);
+            Models.Functions.VmtProvidersVo1 provider = ((TappedEventArgs)e).Parameter as Models.Functions.VmtProvidersVo1;
+            this.functionSearchProviderViewModel.SetProvider(provider);
         }
 
         private void search_Completed(object sender, EventArgs e)

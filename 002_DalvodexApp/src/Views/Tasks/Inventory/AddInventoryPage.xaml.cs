@@ -5,20 +5,20 @@ namespace Dalvodex.App.Views.Tasks.Inventory
 {
     public partial class AddInventoryPage : ContentPage
     {
-        private AddInventoryViewModel vu;
+        private AddInventoryViewModel _addInventoryViewModel;
 
         public AddInventoryViewModel addInventoryViewModel
         {
-            get { return vu; }
+            get { return _addInventoryViewModel; }
             set
             {
                 // Assigning the same instance again raises no change notification.
-                if (object.Equals(vu, value))
+                if (object.Equals(_addInventoryViewModel, value))
                 {
                     return;
                 }
 
-                vu = value;
+                _addInventoryViewModel = value;
                 OnPropertyChanged(nameof(addInventoryViewModel));
             }
         }

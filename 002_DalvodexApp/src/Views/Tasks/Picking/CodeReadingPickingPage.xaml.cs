@@ -7,17 +7,17 @@ namespace Dalvodex.App.Views.Tasks.Picking
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CodeReadingPickingPage : ContentPage
     {
-        CodeReadingPickingViewModel vo;
+        CodeReadingPickingViewModel _codeReadingPickingViewModel;
         public CodeReadingPickingViewModel codeReadingPickingViewModel
 
         {
-            get => vo;
+            get => _codeReadingPickingViewModel;
             set {
                 // Skips the change notification when the same view model is set again.
-                if (object.Equals(vo, value))
+                if (object.Equals(_codeReadingPickingViewModel, value))
                     return;
 
-                vo = value;
+                _codeReadingPickingViewModel = value;
                 OnPropertyChanged("codeReadingPickingViewModel");
             }
         }

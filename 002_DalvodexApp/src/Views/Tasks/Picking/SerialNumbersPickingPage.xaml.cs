@@ -11,18 +11,18 @@ namespace Dalvodex.App.Views.Tasks.Picking
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SerialNumbersPickingPage : ContentPage
     {
-        SerialNumbersPickingViewModel vp;
+        SerialNumbersPickingViewModel _serialVM;
         public SerialNumbersPickingViewModel serialVM
         {
-            get => vp; set
+            get => _serialVM; set
             {
                 // Skips the change notification when the same view model is assigned again.
-                if (Equals(vp, value))
+                if (Equals(_serialVM, value))
                 {
                     return;
                 }
 
-                vp = value;
+                _serialVM = value;
                 OnPropertyChanged(nameof(serialVM));
             }
         }
