@@ -375,8 +375,7 @@ namespace Dalvodex.App.ViewModels.Queries
             {
                 // The input box is seeded with RcpCode and returns the matching locations; only
                 // the first one is used.
-                var task = await DependencyService.Get<IBaseHelpers>().InputBoxLocationFrm(RcpCode, true, false, false);
-                RackPosition = task.FirstOrDefault();
+                RackPosition = (await DependencyService.Get<IBaseHelpers>().InputBoxLocationFrm(RcpCode, true, false, false)).FirstOrDefault();
                 // A null first element means the user cancelled or nothing matched; then focus is
                 // sent back to the entry and no request is made.
                 if (RackPosition != null)

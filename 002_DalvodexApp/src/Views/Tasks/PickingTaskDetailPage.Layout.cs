@@ -391,9 +391,7 @@ namespace Dalvodex.App.Views.Tasks
 
             var listPicking = new CollectionView();
             listPicking.SetBinding(ItemsView.ItemsSourceProperty, new Binding("PickingLine"));
-            DataTemplate customRowTemplate = CreatePickingLineTemplate();
-
-            listPicking.ItemTemplate = customRowTemplate;
+            listPicking.ItemTemplate = CreatePickingLineTemplate();
             stackListPicking.Children.Add(listPicking);
             prgTask.Children.Add(stackListPicking);
 

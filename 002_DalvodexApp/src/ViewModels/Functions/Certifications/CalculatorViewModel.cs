@@ -171,8 +171,6 @@ namespace Dalvodex.App.ViewModels.Functions.Certifications
 
         public void OnSelectNumber(string selectNumber)
         {
-            var number = selectNumber;
-
             // When the display still shows the stored shared result outside second-operand entry,
             // that value becomes the first operand, so a stored result can be carried into a new
             // calculation.
@@ -192,7 +190,7 @@ namespace Dalvodex.App.ViewModels.Functions.Certifications
                     currentState *= (-1);
             }
 
-            ResultText += number;
+            ResultText += selectNumber;
 
             if (double.TryParse(ResultText, out var value))
             {
@@ -213,8 +211,7 @@ namespace Dalvodex.App.ViewModels.Functions.Certifications
             // Negative so the next digit clears the display and then switches to state 2, the
             // second operand.
             currentState = -2;
-            var expected = operador;
-            mathOperator = expected;
+            mathOperator = operador;
         }
 
         private void OnClear()

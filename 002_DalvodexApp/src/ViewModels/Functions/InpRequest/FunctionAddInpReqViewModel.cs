@@ -238,8 +238,7 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
                     return;
                 }
                 var loginModel = GlobalSetting.GetInstance().Login;
-                // The node and owner selected at login scope the search. The cast assumes
-                // selectedOwner_id has a value.
+                // The node and owner selected at login scope the search.
                 var vmtItemVo5Dto = new VmtItemVo5Dto()
                     {NodeName = loginModel.selectedNode, OwnerId = (long)loginModel.selectedOwner_id, Criteria = Code};
                 PageDialog.ShowLoading("Cargando...");
@@ -426,8 +425,7 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
         }
         
         /// <summary>
-        /// ClearForm already clears Code and hides the detail area. The two lines before it repeat
-        /// that.
+        /// Clears the item code and hides the detail area.
         /// </summary>
         private void OnDeleteCodeCommand()
         {
@@ -440,7 +438,7 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
         {
             try
             {
-                // This flag is only set here in the code shown.
+                // Set but never read in this class.
                 boolValidandoFechas = true;
                 // Both dates keep the default DateTime when their panel is hidden. The order line
                 // below then carries that default for items that do not track these dates.
@@ -518,9 +516,7 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
                     // Day, month and year are checked together before the text is converted, so a
                     // value like 31/02 stops here with an alert instead of reaching the
                     // conversion.
-                    bool validateDate = Util.ValidarFecha(intFecFabDia, intFecFabMes, intFecFabAnio);
-
-                    if (validateDate)
+                    if (Util.ValidarFecha(intFecFabDia, intFecFabMes, intFecFabAnio))
                     {
                         // The dd/MM/yyyy pattern matches the day/month/year order the text was
                         // split in above. Changing one without the other swaps day and month.

@@ -303,9 +303,9 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
 
             if (!string.IsNullOrEmpty(OrderString))
             {
-                // OrderString is read before the first await completes, but Shell sets query
-                // properties after the constructor runs. The delay above is what gives the "order"
-                // query value time to arrive; without it an edit would be treated as a new order.
+                // Shell sets query properties after the constructor runs. The delay above is what
+                // gives the "order" query value time to arrive; without it an edit would be
+                // treated as a new order.
                 InbOrder = JsonConvert.DeserializeObject<VinInboundOrder>(OrderString);
             }
 
@@ -366,12 +366,8 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
                 PageDialog.ShowLoading("Obteniendo Sku");
 
                 var login = GlobalSetting.GetInstance().Login;
-                var task = GlobalSetting.GetInstance().Task;
 
-                long _inboundorderid = InbOrder.IboId;
-                string _node = login.selectedNode;
-
-                HttpResponseMessage apiGetOrders = await ApiManager.GetInboundOrderlines(_inboundorderid, _node);
+                HttpResponseMessage apiGetOrders = await ApiManager.GetInboundOrderlines(InbOrder.IboId, login.selectedNode);
                 PageDialog.HideLoading();
                 if (!apiGetOrders.IsSuccessStatusCode)
                 {

@@ -48,7 +48,7 @@ public class FunctionSearchProviderViewModel : BaseViewModel
         }
         set
         {
-            if (!object.Equals((object?)Providers, (object?)value))
+            if (!object.Equals(Providers, value))
             {
                 providers = value;
                 OnPropertyChanged("Providers");
