@@ -5,7 +5,6 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
-        Kitkat = 19,
         Lollipop = 21,
         Tiramisu = 33,
     }

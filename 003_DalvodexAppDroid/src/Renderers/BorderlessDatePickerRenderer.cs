@@ -34,7 +34,7 @@ namespace Dalvodex.App.Droid.Renderers
 
             // API 21 and later take a transparent background tint, which hides the underline while
             // keeping the background drawable.
-            if ((int)global::Android.OS.Build.VERSION.SdkInt >= 21)
+            if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.Lollipop)
             {
                 Control.BackgroundTintList = global::Android.Content.Res.ColorStateList.ValueOf(global::Android.Graphics.Color.Transparent);
             }

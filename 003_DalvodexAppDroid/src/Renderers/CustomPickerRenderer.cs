@@ -34,7 +34,7 @@ namespace Dalvodex.App.Droid.Renderers
 
             // Background tint lists arrived in API 21; a transparent tint clears the underline but
             // keeps the drawable.
-            if ((int)global::Android.OS.Build.VERSION.SdkInt >= 21)
+            if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.Lollipop)
             {
                 Control.BackgroundTintList = global::Android.Content.Res.ColorStateList.ValueOf(global::Android.Graphics.Color.Transparent);
             }
