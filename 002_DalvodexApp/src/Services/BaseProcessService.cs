@@ -20,9 +20,6 @@ namespace Dalvodex.App.Services
     /// </summary>
     public class BaseProcessService
     {
-        //HttpClient
-        HttpClient client;
-
         //Json Options
         JsonSerializerOptions serializerOptions;
         /// <summary>

@@ -15,8 +15,8 @@ namespace Dalvodex.App.Services
     public class SecurityService : BaseProcessService, ISecurityService
     {
         /// <summary>
-        /// These fields hide the base class fields of the same names; the base methods only use
-        /// their own.
+        /// webRequest and serializerOptions hide the base class fields of the same names; the base
+        /// methods only use their own.
         /// </summary>
         HttpClient client;
         HttpWebRequest webRequest;

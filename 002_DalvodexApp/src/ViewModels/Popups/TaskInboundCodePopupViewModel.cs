@@ -36,14 +36,5 @@ namespace Dalvodex.App.ViewModels.Popups
                 return;
             }
         }
-
-        /// <summary>
-        /// Closes every open popup, not only this one.
-        /// </summary>
-        private async void ClosePopup()
-        {
-            await PopupNavigation.Instance.PopAllAsync(true);
-
-        }
     }
 }
