@@ -351,7 +351,7 @@ namespace Dalvodex.App.ViewModels.Menu
         {
             try
             {
-                string url = "http://203.0.113.10/dalvodexupdate/app/1.0/com.companyname.dalvodex.app.apk";
+                string url = "https://203.0.113.10/dalvodexupdate/app/1.0/com.companyname.dalvodex.app.apk";
                 downloader.DownloadFile(url, "Dalvodex_Downloads");
 
             }
