@@ -45,6 +45,7 @@ public class CertificationsTests
         var screen = app.Run(Output + "tap Auditoría de Cajas\nenter Tarea=1401");
         Assert.Contains("!! alert \"Alerta\": La tarea ingresada no tiene un estado valido", screen);
         Assert.Contains("!! alert \"Alerta\": No se ha encontrado ninguna tarea", app.Run("answer\nenter Tarea=99"));
+        Assert.Contains("!! alert \"Alerta\": No se ha encontrado ninguna tarea", app.Run("answer\nenter Tarea=10A3"));
 
         screen = app.Run("answer\nenter Tarea=1003");
         Assert.Contains("Total Registros: 3\n  1) 7701001 | Café molido 500 g | Requerido | 30.0 | Alistada | 12.0 | Registrada | 0.0", screen);
@@ -102,7 +103,8 @@ public class CertificationsTests
         Picked(app, 70011, 30);
         Picked(app, 70012, 9);
         Picked(app, 70013, 1, "SN-7001");
-        var screen = app.Run(Output + "tap Picking de Saldos\nenter Tarea=1003");
+        Assert.Contains("!! alert \"Alerta\": No se ha encontrado ninguna tarea", app.Run(Output + "tap Picking de Saldos\nenter Tarea=1003.5"));
+        var screen = app.Run("answer\nenter Tarea=1003");
         Assert.Contains("switch #1 Mantener ubicación.: on\nTotal Registros: 3\n", screen);
         Assert.Contains("40.0 / 42.0", screen);
 

@@ -223,7 +223,7 @@ public class BoxAuditViewModel : BaseViewModel
 
     /// <summary>
     /// Clears the previous task's lines and progress before looking up the new one. An empty task
-    /// number stops here and makes no call. Convert.ToInt32 throws on a non-numeric task number.
+    /// number stops here and makes no call; a non-numeric one is not found.
     /// </summary>
     public async void GetTasks()
     {
@@ -234,8 +234,13 @@ public class BoxAuditViewModel : BaseViewModel
             TaskNumber = string.Empty;
             return;
         }
+        if (!int.TryParse(TaskNumber, out int taskId))
+        {
+            await PageDialog.AlertAsync("No se ha encontrado ninguna tarea", "Alerta", "Aceptar");
+            return;
+        }
         PageDialog.ShowLoading("Cargando...");
-        HttpResponseMessage response = await ApiManager.GetPickingTasksById(Convert.ToInt32(TaskNumber), account.selectedNode);
+        HttpResponseMessage response = await ApiManager.GetPickingTasksById(taskId, account.selectedNode);
         PageDialog.HideLoading();
         if (!response.IsSuccessStatusCode)
         {

@@ -284,10 +284,16 @@ namespace Dalvodex.App.ViewModels.Functions.Certifications
                 TaskNumber = string.Empty;
                 return;
             }
-            // Convert.ToInt32 throws if TaskNumber is not a whole number; only null or empty is
-            // caught above.
+            // A task number that is not a whole number is not found, as a task number that does
+            // not exist.
+            if (!int.TryParse(TaskNumber, out int taskId))
+            {
+                await PageDialog.AlertAsync("No se ha encontrado ninguna tarea", "Alerta", "Aceptar");
+                TaskNumber = string.Empty;
+                return;
+            }
             PageDialog.ShowLoading("Cargando...");
-            HttpResponseMessage apiGetTaks = await ApiManager.GetPickingTasksById(Convert.ToInt32(TaskNumber), login.selectedNode);
+            HttpResponseMessage apiGetTaks = await ApiManager.GetPickingTasksById(taskId, login.selectedNode);
             PageDialog.HideLoading();
             if (!apiGetTaks.IsSuccessStatusCode)
             {
