@@ -125,6 +125,17 @@ public class CertificationsTests
     }
 
     [Fact]
+    public void AnExpiredTokenWhileFilteringByLocationKeepsTheFilter()
+    {
+        using var app = AppSession.SignedIn();
+        app.Run(Output + "tap Picking de Saldos\nenter Tarea=1003\ntoggle Mantener ubicación");
+        app.Store.AdvanceClock(TimeSpan.FromMinutes(31));
+        var screen = app.Run("enter Ubicación=A-02-01");
+        Assert.Contains("Total Registros: 2\n", screen);
+        Assert.Contains("0.0 / 40.0", screen);
+    }
+
+    [Fact]
     public void OnATabletBalancePickingShowsThreeColumns()
     {
         using var app = AppSession.SignedIn(TargetIdiom.Tablet);

@@ -294,7 +294,7 @@ public class BoxAuditViewModel : BaseViewModel
                 return;
             }
 
-            GetTasks();
+            UpdateData();
             return;
         }
 

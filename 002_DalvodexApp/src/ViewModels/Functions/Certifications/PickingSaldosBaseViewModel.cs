@@ -355,7 +355,7 @@ namespace Dalvodex.App.ViewModels.Functions.Certifications
                     NoSuccessApi("No se pudo obtener los datos");
                     return;
                 }                
-                GetTasks();
+                UpdateData();
                 return;
             }
             List<PickingTasklinesVo4> resultListTask = (await ConvertListData<PickingTasklinesVo4>(apiGetTaks)).ToList();
@@ -496,7 +496,7 @@ namespace Dalvodex.App.ViewModels.Functions.Certifications
                     NoSuccessApi("No se pudo obtener los datos");
                     return;
                 }
-                GetTasks();
+                GetDataByUbication();
                 return;
             }
             List<PickingTasklinesVo4> resultListTask = (await ConvertListData<PickingTasklinesVo4>(apiGetTaksUbication)).ToList();
