@@ -95,6 +95,11 @@ public class PutawayOutboundTests
         Assert.Contains("CI\nAbierto\nPLA-01\n", screen);
         Assert.Contains("1) Sku: 7701001 | Unidades: | entry #2 Unidades:: \"30\" | Descripción: Café molido 500 g", screen);
         Assert.Contains("LoteL-2611 | Caducidad: 2027/11/01", app.Run("choose 2"));
+
+        app.Server.StopAsync().GetAwaiter().GetResult();
+        screen = app.Run("enter LPN=PL7002001");
+        Assert.Contains("!! alert \"Error:\"", screen);
+        Assert.DoesNotContain("!! app error", screen);
     }
 
     [Fact]

@@ -436,7 +436,6 @@ namespace Dalvodex.App.ViewModels.Tasks
             {
                 PageDialog.HideLoading();
                 PageDialog.Alert(err.Message, "Error:", "Aceptar");
-                throw err;
             }
 
         }
