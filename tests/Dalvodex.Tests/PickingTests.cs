@@ -197,6 +197,17 @@ public class PickingTests
     }
 
     [Fact]
+    public void AFinishThatFailsLeavesTheOrderOpen()
+    {
+        using var app = Order();
+        app.Server.StopAsync().GetAwaiter().GetResult();
+        var screen = app.Run("tap Finalizar Tarea\nanswer Aceptar");
+        Assert.StartsWith("== Orden de picking ==", screen);
+        Assert.Contains("!! alert \"Error:\"", screen);
+        Assert.Equal("WP", app.Read(s => s.Tasks.Find("CENTRAL", 1003).TskState));
+    }
+
+    [Fact]
     public void ThePagesNothingOpensOpenByTheirRoutes()
     {
         using var app = Pick();

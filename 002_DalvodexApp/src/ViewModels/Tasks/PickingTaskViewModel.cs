@@ -412,24 +412,24 @@ namespace Dalvodex.App.ViewModels.Tasks
 
 
                 // Success is decided by "SUCCESS" appearing, in any case, in the first reply
-                // string. An empty reply throws, and that exception is swallowed below.
+                // string. An empty reply throws, and that exception is shown below.
                 if ((Message = Response[0].ToUpper()).Contains("SUCCESS") == false)
                 {
                     await Shell.Current.DisplayAlert("Error", Message, "OK");
                     return;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                PageDialog.Alert(ex.Message, "Error:", "Aceptar");
+                return;
             }
             finally
             {
                 IsBusy = false;
             }
 
-            // This navigation also runs when the block throws and the exception is swallowed, but
-            // not after a cancel or an error return inside the try.
+            // Reached only after the task was finished: not after a cancel, an error or a failure.
             await Shell.Current.GoToAsync(state: "..");
             MessagingCenter.Send<string>("UpdateStateTask", "UpdateStateTask");
         }
