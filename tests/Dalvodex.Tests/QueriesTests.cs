@@ -87,6 +87,7 @@ public class QueriesTests
     public void TheSelectedRowsAreRelocatedAndTheSearchShowsThemThere()
     {
         using var app = AppSession.SignedIn();
+        app.Read(s => s.Warehouse.Item(503).Description = "Celular A1 & funda");
         app.Run(Search + "enter Criterio=7701003");
         Assert.Contains("(toast: No hay ningún ítem seleccionado)", app.Run(Menu));
 

@@ -246,9 +246,9 @@ namespace Dalvodex.App.ViewModels.Queries
             }
             string[] arrayAction = new string[] { "Reubicar", "Trasladar" };
             var responseDialog = await PageDialog.ActionSheetAsync("Escoge una opción", "Cancelar", null, CancellationToken.None, arrayAction);
-            // The selected items are serialized to JSON and passed unescaped as the "serial" query
+            // The selected items are serialized to JSON and passed URI-escaped as the "serial" query
             // value of the Shell route. The receiving page must read the same JSON shape.
-            var query = JsonConvert.SerializeObject(itemsSelected, Formatting.Indented);
+            var query = Uri.EscapeDataString(JsonConvert.SerializeObject(itemsSelected, Formatting.Indented));
             // Cancel, or dismissing the sheet, returns the cancel text or null. Neither matches a
             // case, so no navigation happens.
             if (!string.IsNullOrEmpty(responseDialog))
