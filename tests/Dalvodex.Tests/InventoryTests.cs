@@ -148,6 +148,9 @@ public class InventoryTests
         Assert.Contains("Es necesario ingresar la fecha de fabricación", app.Run("answer\ntype Lote=L-1\ntap Aceptar"));
         screen = app.Run("answer\ntype 6=01/02/2026\ntype 7=01/01/2026\ntap Aceptar");
         Assert.Contains("La fecha de vencimiento debe ser mayor a la de fabricación", screen);
+        screen = app.Run("answer\ntype 6=0102\ntap Aceptar");
+        Assert.Contains("!! alert \"Alerta\": Index was outside the bounds of the array.", screen);
+        Assert.DoesNotContain("!! app error", screen);
         Assert.Empty(app.Read(s => s.Inventory.Counts));
     }
 

@@ -186,7 +186,7 @@ namespace Dalvodex.App.ViewModels.Tasks.Inventory
             }
         }
 
-        private TmtQualityState _qualityState = new TmtQualityState();
+        private TmtQualityState _qualityState;
         public TmtQualityState QualityState
         {
             get => _qualityState;
@@ -1158,7 +1158,7 @@ namespace Dalvodex.App.ViewModels.Tasks.Inventory
 
                     // Dates are typed as day/month/year. Each part must be all digits, and a text
                     // without two "/" separators throws inside this check, which the outer catch
-                    // rethrows.
+                    // shows in an alert.
                     if (!TxtFechaFabricacion.Text.Split("/")[0].All(char.IsDigit))
                     {
                         await PageDialog.AlertAsync("Es necesario ingresar una fecha de fabricación valida", "Alerta", "Aceptar");
@@ -1406,7 +1406,7 @@ namespace Dalvodex.App.ViewModels.Tasks.Inventory
             }
             catch (Exception err)
             {
-                throw err;
+                await PageDialog.AlertAsync(err.Message, "Alerta", "Aceptar");
             }
             finally
             {
