@@ -132,4 +132,15 @@ public class InboundTests
         Assert.DoesNotContain("Recibo OC-5001", screen);
         Assert.Equal("CP", app.Read(s => s.Tasks.Find("CENTRAL", 1001).TskState));
     }
+
+    [Fact]
+    public void AnLpnClosesToTheRackPositionBuiltFromItsHeightAndPositionLabels()
+    {
+        using var app = Receipt(out _, s => s.Warehouse.Locations.Add(new LocationRow { LocId = 9105, Node = "CENTRAL", DepotId = 31, Code = "R-4-15-2", Type = "RACK" }));
+        app.Run("tap G\nenter Codigo=7701001\ntype #3=6\ntap Aceptar\nanswer Aceptar\nanswer Aceptar\ntap Cerrar LPN");
+        // The height label is read first; the position label is read after it into the same field.
+        Assert.DoesNotContain("!! alert", app.Run("enter Location=R-4-2"));
+        Assert.Contains("(toast: Lpn cerrado exitosamente.)", app.Run("enter Location=R-4-2(91)15"));
+        Assert.Equal((9105L, "CL"), (Lpn(app, "LPN000100").LocationId.Value, Lpn(app, "LPN000100").State));
+    }
 }

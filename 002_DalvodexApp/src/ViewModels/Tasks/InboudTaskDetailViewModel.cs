@@ -1785,11 +1785,15 @@ namespace Dalvodex.App.ViewModels.Tasks
 				return;
 			}
 
-			// Codes that look like rack positions are not searched here. Only other codes go
-			// straight to the location lookup.
+			// Codes that look like rack positions are built from two scans before the lookup.
+			// Other codes go straight to the location lookup.
 			if (!IsRackPositionCode(LocationInbound))
 			{
 				SearchLocation();
+			}
+			else
+			{
+				QueryRackPosition(LocationInbound);
 			}
 		}
 
@@ -1973,8 +1977,7 @@ namespace Dalvodex.App.ViewModels.Tasks
 						strPosition = strPosition + "-" + lnHeight.ToString();
 					}
 
-
-
+					LocationInbound = strPosition;
 					SearchLocation();
 
 				}
