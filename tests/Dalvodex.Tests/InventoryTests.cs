@@ -122,6 +122,8 @@ public class InventoryTests
         Assert.Contains("entry #1: \"A-01-01\"", screen);
         Assert.Contains("entry #2 (Lpn): \"LPN000100\"", screen);
 
+        // The token expires before the code is read: the item's units load once it is renewed.
+        app.Store.AdvanceClock(TimeSpan.FromMinutes(31));
         screen = app.Run("enter Codigo=ARR-1K\ntype Cantidad=1\npick Tipo=2\npick Estado=Cuarentena\ntype Lote=L-9\ntype 6=01/02/2026\ntype 7=01/02/2027\ntap Aceptar");
         Assert.Contains("Esta seguro que desea confirmar el LPN", screen);
         Assert.Contains("Confirmar \n1 BULTO!", app.Run("answer Aceptar"));

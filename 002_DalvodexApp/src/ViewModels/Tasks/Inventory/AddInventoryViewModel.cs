@@ -791,9 +791,9 @@ namespace Dalvodex.App.ViewModels.Tasks.Inventory
                         return;
                     }
 
-                    // Repeats the search after a token refresh. The call is not awaited, so the
-                    // caller's GetTypeQty can run before the new item is loaded.
-                    SearchCodigo();
+                    // Repeats the search after a token refresh, awaited so the caller's
+                    // GetTypeQty runs once the new item is loaded.
+                    await SearchCodigo();
                     return;
                 }
 
