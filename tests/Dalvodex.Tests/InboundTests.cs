@@ -1,3 +1,4 @@
+using Dalvodex.Api.Entity.Common.Models.Entities.Security.Tasks;
 using Dalvodex.Stubs.Api.Store;
 using Xunit;
 
@@ -57,6 +58,16 @@ public class InboundTests
         screen = app.Run("answer\ntap Aceptar");
         Assert.Contains("entry #2 (Codigo): \"7701003\"", screen);
         Assert.Contains("entry #3 UND: \"3\" (disabled)", screen);
+    }
+
+    [Fact]
+    public void ACodeReadAfterTheQualityStatesFailedToLoadIsStillSetUp()
+    {
+        List<TmtQualityState> states = null;
+        using var app = Receipt(out var screen, s => (states, s.Warehouse.QaStates) = (s.Warehouse.QaStates, null));
+        Assert.Contains("!! alert \"Error\": No se pudo obtener los datos", screen);
+        app.Read(s => s.Warehouse.QaStates = states);
+        Assert.StartsWith("== Números de Serie ==", app.Run("answer\nanswer\nenter Codigo=7701003"));
     }
 
     [Fact]

@@ -1282,8 +1282,9 @@ namespace Dalvodex.App.ViewModels.Tasks
 								long? QualityStateId = Convert.ToInt64(Datos[y].Split(Spliter)[11]);
 								// This only finds a match if QualityStatesList has already loaded.
 								// That list is filled by an async call started from the
-								// constructor, which does not wait for it.
-								QualityState = QualityStatesList.Where(q => q.QstId == QualityStateId).FirstOrDefault();
+								// constructor, which does not wait for it; until then the state
+								// stays unset.
+								QualityState = QualityStatesList?.Where(q => q.QstId == QualityStateId).FirstOrDefault();
 							}
 
 							MaiSerialNumber = Datos[y].Split(Spliter)[21].ToString();
