@@ -116,7 +116,7 @@ namespace Dalvodex.App.ViewModels.Tasks
             }
             GlobalSetting.GetInstance().Vo3bPickingTaskHelper = new List<TobPickingTask>(await ConvertListData<TobPickingTask>(httpResponseTask));
             // The first task from the reply becomes the current one. If the reply is empty,
-            // PickingTask is null and later reads of TpkId or TpkLocationdst throw.
+            // PickingTask is null, which the later reads of TpkId and TpkLocationdst allow for.
             PickingTask = GlobalSetting.GetInstance().Vo3bPickingTaskHelper.FirstOrDefault();
 
             // Paging starts at 1, not 0, which is the value Search checks to pick the first-page
@@ -148,7 +148,7 @@ namespace Dalvodex.App.ViewModels.Tasks
                 OwnerId = store.selectedOwner_id,
                 LpnCode = null,
                 NodeName = store.selectedNode,
-                TskId = PickingTask.TpkId,
+                TskId = PickingTask?.TpkId ?? 0,
             };
 
             PageDialog.ShowLoading(message: "Enviando información");
@@ -545,7 +545,7 @@ namespace Dalvodex.App.ViewModels.Tasks
             IsLocationVisible = !IsLocationVisible;
             // The prompt names the task's destination location, which the user must enter before
             // closing a container.
-            LblConfirmation = "Confirme la localizacion destino " + PickingTask.TpkLocationdst;
+            LblConfirmation = "Confirme la localizacion destino " + PickingTask?.TpkLocationdst;
         }
     }
     
