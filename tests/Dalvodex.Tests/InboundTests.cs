@@ -1,5 +1,6 @@
 using Dalvodex.Api.Entity.Common.Models.Entities.Security.Tasks;
 using Dalvodex.Stubs.Api.Store;
+using System.Globalization;
 using Xunit;
 
 namespace Dalvodex.Tests;
@@ -110,8 +111,13 @@ public class InboundTests
         Assert.Contains("Es necesario ingresar la fecha de fabricación", screen);
         screen = app.Run("answer\ntype #5=01/11/2026\ntype #6=01/10/2026\ntap Aceptar");
         Assert.Contains("La fecha de vencimiento debe ser mayor a la de fabricación", screen);
+        // A phone set to a culture with another calendar (Thai) still compares the dates as typed.
+        CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("th-TH");
+        try { screen = app.Run("answer\ntype #5=01/11/2030\ntype #6=01/11/2031\ntap Aceptar"); }
+        finally { CultureInfo.DefaultThreadCurrentCulture = null; }
+        Assert.Contains("La fecha de fabricación no puede ser mayor a la fecha actual", screen);
 
-        screen = app.Run("answer\ntype #6=01/11/2027\ntap Aceptar\nanswer Aceptar");
+        screen = app.Run("answer\ntype #5=01/11/2026\ntype #6=01/11/2027\ntap Aceptar\nanswer Aceptar");
         Assert.Contains("!! alert \"Confirmar\": Confirmar 24 UND!", screen);
         screen = app.Run("answer Aceptar");
         Assert.Contains("(toast: Guardado exitosamente)", screen);

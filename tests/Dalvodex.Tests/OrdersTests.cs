@@ -1,4 +1,5 @@
 using Dalvodex.Api.Entity.Common.Models.Entities.Functions.DTO;
+using System.Globalization;
 using Xunit;
 
 namespace Dalvodex.Tests;
@@ -64,7 +65,12 @@ public class OrdersTests
         Assert.Contains("(Disponible | Cuarentena | Averiado)", screen);
 
         Assert.Contains("!! alert \"Alerta\": Es necesario ingresar el lote", app.Run("tap Aceptar"));
-        screen = app.Run("answer\n" + "pick Estado=Cuarentena\ntype Lote=L-9\ntype #4=01/05/2024\ntype #5=01/05/2025\ntype Cantidad=10\ntap Aceptar\nback");
+        // A phone set to a culture with another calendar (Thai) still compares the dates as typed.
+        CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("th-TH");
+        try { screen = app.Run("answer\npick Estado=Cuarentena\ntype Lote=L-9\ntype #4=01/05/2030\ntype #5=01/05/2031\ntype Cantidad=10\ntap Aceptar"); }
+        finally { CultureInfo.DefaultThreadCurrentCulture = null; }
+        Assert.Contains("La fecha de fabricación no puede ser mayor a la fecha actual", screen);
+        screen = app.Run("answer\ntype #4=01/05/2024\ntype #5=01/05/2025\ntap Aceptar\nback");
         Assert.Contains("Total: 1\n  1) Sku: 7701002 | Descripcion: Arroz 1 kg | icon:f1f8", screen);
 
         // With the server gone the lookup fails: the loading dialog closes and the user is told.

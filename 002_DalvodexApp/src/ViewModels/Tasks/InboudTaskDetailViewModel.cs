@@ -1515,9 +1515,9 @@ namespace Dalvodex.App.ViewModels.Tasks
 						return;
 					}
 
-					// The date is rebuilt as year/MM/dd and compared with today. How
-					// Convert.ToDateTime reads this string depends on the current culture.
-					if (Convert.ToDateTime(yearFab + "/" + monthFab.ToString("D2") + "/" + dayFab.ToString("D2")) > Convert.ToDateTime(DateTime.Now.ToString("yyyy/MM/dd")))
+					// The date is built from its day, month and year and compared with today,
+					// whatever the device culture.
+					if (new DateTime(yearFab, monthFab, dayFab) > DateTime.Today)
 					{
 						await Shell.Current.DisplayAlert("Alert", "La fecha de fabricación no puede ser mayor a la fecha actual", "OK");
 						MessagingCenter.Send("SetFocusInbTsk", "SetFocusInbTsk", "TxtFechaFabricacion");
@@ -1575,7 +1575,7 @@ namespace Dalvodex.App.ViewModels.Tasks
 				// comparison only runs when both dates were parsed above.
 				if (PnlFabricacion.Visible && PnlVencimiento.Visible)
 				{
-					if (Convert.ToDateTime(yearVen + "/" + monthVen.ToString("D2") + "/" + dayVen.ToString("D2")) < Convert.ToDateTime(yearFab + "/" + monthFab.ToString("D2") + "/" + dayFab.ToString("D2")))
+					if (new DateTime(yearVen, monthVen, dayVen) < new DateTime(yearFab, monthFab, dayFab))
 					{
 						await Shell.Current.DisplayAlert("Alert", "La fecha de vencimiento debe ser mayor a la de fabricación", "OK");
 						MessagingCenter.Send("SetFocusInbTsk", "SetFocusInbTsk", "TxtFechaVencimiento");

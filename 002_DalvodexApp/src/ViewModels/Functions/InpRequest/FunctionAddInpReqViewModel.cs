@@ -530,15 +530,13 @@ namespace Dalvodex.App.ViewModels.Functions.InpRequest
                         return;
                     }
                     
-                    // The typed date is rebuilt as year/month/day with two-digit padding so the
-                    // text no longer depends on how the user padded it. For example, "5/3/2024"
-                    // becomes "2024/03/05". It is then compared with today formatted the same way,
-                    // so the time of day plays no part and a manufacture date equal to today is
-                    // accepted.
-                    DateTime dtmConsulta = Convert.ToDateTime(intFecFabAnio.ToString() + "/" + intFecFabMes.ToString("D2") + "/" + intFecFabDia.ToString("D2"));
+                    // The typed day, month and year make the date, whatever the device culture.
+                    // It is compared with today's date, so the time of day plays no part and a
+                    // manufacture date equal to today is accepted.
+                    DateTime dtmConsulta = new DateTime(intFecFabAnio, intFecFabMes, intFecFabDia);
                     // The check is strictly greater than, so only dates after today's calendar
                     // date are rejected.
-                    if (dtmConsulta > Convert.ToDateTime(DateTime.Now.ToString("yyyy/MM/dd")))
+                    if (dtmConsulta > DateTime.Today)
                     {
                         await PageDialog.AlertAsync("La fecha de fabricación no puede ser mayor a la fecha actual", "Alerta", "Aceptar");
                         MessagingCenter.Send("SetFocusOrderInbTsk", "SetFocusOrderInbTsk", "TxtFechaFabricacion");
